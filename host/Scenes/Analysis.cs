@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public static partial class Scenes
+{
+	static void BuildAnalysis()
+	{
+	}
+
+	static void BuildAnalysisTutorial()
+	{
+	}
+
+	static void BuildAnalysisInfoPage()
+	{
+	}
+
+}

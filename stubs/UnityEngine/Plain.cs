@@ -1,0 +1,204 @@
+// Stand-in for the Unity engine's rendering, audio, particles, animation, lights, cameras,
+// colliders, IMGUI, platform achievements (Social) and Android JNI. Not Unity: there is no device
+// and no renderer; these keep the values set on them and do nothing more. The camera maps screen
+// and world linearly; Social is never signed in; the Android device has no packages.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Shader : Object
+	{
+		public static Shader Find(string name) { return new Shader { name = name }; }
+	}
+
+	public class Material : Object
+	{
+		public Color color = Color.white;
+		public Texture mainTexture;
+		public Shader shader;
+		[SerializeField] Dictionary<string, Color> colors = new Dictionary<string, Color>();
+		public Material(Shader shader) { this.shader = shader; }
+		public Material(Material source) { color = source.color; mainTexture = source.mainTexture; shader = source.shader; colors = new Dictionary<string, Color>(source.colors); }
+		public void SetColor(string property, Color value) { colors[property] = value; if (property == "_Color") color = value; }
+		public Color GetColor(string property) { return property == "_Color" ? color : colors.TryGetValue(property, out Color c) ? c : Color.white; }
+		public void SetFloat(string property, float value) { }
+	}
+
+	public class Sprite : Object { }
+
+	public class Renderer : Component
+	{
+		public bool enabled = true;
+		public Material material;
+		public Material sharedMaterial { get { return material; } set { material = value; } }
+		public Material[] materials = new Material[0];
+		public int sortingOrder;
+		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
+		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+	}
+	public class MeshRenderer : Renderer { }
+	public class SkinnedMeshRenderer : Renderer { }
+	public class SpriteRenderer : Renderer
+	{
+		public Sprite sprite;
+		public Color color = Color.white;
+	}
+	public class LineRenderer : Renderer
+	{
+		public void SetPosition(int index, Vector3 position) { }
+		public void SetVertexCount(int count) { }
+		public void SetWidth(float start, float end) { }
+		public void SetColors(Color start, Color end) { }
+	}
+
+	public class Collider : Component
+	{
+		public bool enabled = true;
+		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
+	}
+	public class BoxCollider : Collider
+	{
+		public Vector3 center;
+		public Vector3 size = Vector3.one;
+	}
+
+	public class AudioClip : Object
+	{
+		public float length = 1f;
+	}
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1f, pitch = 1f, time;
+		public bool mute, loop, playOnAwake = true;
+		public bool isPlaying { get; private set; }
+		public void Play() { isPlaying = clip != null; }
+		public void Play(ulong delay) { Play(); }
+		public void Stop() { isPlaying = false; }
+		public void Pause() { isPlaying = false; }
+		public void PlayDelayed(float delay) { Play(); }
+		public void PlayOneShot(AudioClip clip) { }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+	}
+
+	public enum ParticleSystemSimulationSpace { Local, World }
+	public class ParticleSystem : Component
+	{
+		public ParticleSystemSimulationSpace simulationSpace;
+		public int maxParticles = 1000;
+		public bool enableEmission = true, loop, playOnAwake;
+		public float emissionRate, startSize, startSpeed, startLifetime, duration, startDelay;
+		public Color startColor = Color.white;
+		public bool isPlaying { get; private set; }
+		public bool isStopped { get { return !isPlaying; } }
+		public void Play() { isPlaying = true; }
+		public void Play(bool withChildren) { isPlaying = true; }
+		public void Stop() { isPlaying = false; }
+		public void Clear() { }
+		public void Emit(int count) { }
+	}
+
+	public class Animator : Behaviour
+	{
+		[SerializeField] Dictionary<string, object> parameters = new Dictionary<string, object>();
+		public float speed = 1f;
+		public void SetBool(string name, bool value) { parameters[name] = value; }
+		public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
+		public void SetInteger(string name, int value) { parameters[name] = value; }
+		public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
+		public void SetFloat(string name, float value) { parameters[name] = value; }
+		public void SetTrigger(string name) { parameters[name] = true; }
+		public void ResetTrigger(string name) { parameters.Remove(name); }
+		public void Play(string state, int layer = -1, float normalizedTime = 0f) { parameters["state"] = state; }
+	}
+
+	public enum LightType { Spot, Directional, Point }
+	public class Light : Behaviour
+	{
+		public float intensity = 1f, range = 10f;
+		public Color color = Color.white;
+		public LightType type = LightType.Directional;
+	}
+
+	/// <summary>A camera with a plain linear mapping: the screen spans orthographicSize*2 world units in height around the camera.</summary>
+	public class Camera : Behaviour
+	{
+		public float orthographicSize = 5f, fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
+		public bool orthographic = true;
+		public Color backgroundColor = Color.black;
+		public int cullingMask = -1;
+		public static Camera main
+		{
+			get
+			{
+				GameObject go = GameObject.FindWithTag("MainCamera");
+				return go == null ? null : go.GetComponent<Camera>();
+			}
+		}
+		float UnitsPerPixel { get { return orthographicSize * 2f / Screen.height; } }
+		public Vector3 ScreenToWorldPoint(Vector3 p)
+		{
+			Vector3 c = transform.position;
+			return new Vector3(c.x + (p.x - Screen.width / 2f) * UnitsPerPixel, c.y + (p.y - Screen.height / 2f) * UnitsPerPixel, c.z + p.z);
+		}
+		public Vector3 WorldToScreenPoint(Vector3 p)
+		{
+			Vector3 c = transform.position;
+			return new Vector3((p.x - c.x) / UnitsPerPixel + Screen.width / 2f, (p.y - c.y) / UnitsPerPixel + Screen.height / 2f, p.z - c.z);
+		}
+		public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(p), Vector3.forward); }
+	}
+
+	public class GUIStyle { }
+	public class GUISkin { }
+	/// <summary>IMGUI: draws nothing and no button is ever pressed.</summary>
+	public static class GUI
+	{
+		public static bool changed;
+		public static GUISkin skin;
+		public static void Label(Rect position, string text) { }
+		public static void Label(Rect position, string text, string style) { }
+		public static void Label(Rect position, string text, GUIStyle style) { }
+		public static bool Button(Rect position, string text) { return false; }
+		public static int Toolbar(Rect position, int selected, string[] texts) { return selected; }
+	}
+
+	namespace SocialPlatforms
+	{
+		public interface ILocalUser { bool authenticated { get; } void Authenticate(Action<bool> callback); }
+		public interface IAchievement { }
+	}
+	/// <summary>Platform achievements: nobody is ever signed in, so reports fail and no UI shows.</summary>
+	public static class Social
+	{
+		class LocalUser : SocialPlatforms.ILocalUser
+		{
+			public bool authenticated { get { return false; } }
+			public void Authenticate(Action<bool> callback) { callback?.Invoke(false); }
+		}
+		static readonly LocalUser user = new LocalUser();
+		public static SocialPlatforms.ILocalUser localUser { get { return user; } }
+		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { callback?.Invoke(false); }
+		public static void ShowAchievementsUI() { }
+	}
+
+	public class AndroidJavaException : Exception { public AndroidJavaException(string message) : base(message) { } }
+	/// <summary>Android JNI on a device with no Android packages: every call answers an empty object.</summary>
+	public class AndroidJavaObject : IDisposable
+	{
+		public AndroidJavaObject(string className, params object[] args) { }
+		public T Call<T>(string methodName, params object[] args) { return Empty<T>(); }
+		public void Call(string methodName, params object[] args) { }
+		public T Get<T>(string fieldName) { return Empty<T>(); }
+		public T GetStatic<T>(string fieldName) { return Empty<T>(); }
+		public T CallStatic<T>(string methodName, params object[] args) { return Empty<T>(); }
+		public void CallStatic(string methodName, params object[] args) { }
+		static T Empty<T>() { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("") : default(T); }
+		public void Dispose() { }
+	}
+	public class AndroidJavaClass : AndroidJavaObject
+	{
+		public AndroidJavaClass(string className) : base(className) { }
+	}
+}
