@@ -4,6 +4,7 @@ public static partial class Scenes
 {
 	static void BuildStart()
 	{
+		Persistent();
 	}
 
 	static void BuildStory()
