@@ -1,6 +1,7 @@
 // Stand-in for Daikon Forge GUI (DFGUI): the controls the scripts use (panel, label, button,
-// sprite, texture sprite, rich text label) and the rich text link tag. Each keeps the values set
-// on it; the text of a label, button or rich text label is read through its Text property.
+// sprite, texture sprite, rich text label with its link click event) and the rich text link tag.
+// Each keeps the values set on it; the text of a label, button or rich text label is read through
+// its Text property.
 using UnityEngine;
 
 public class dfPanel : dfControl
@@ -52,11 +53,22 @@ public class dfTextureSprite : dfControl
 	public Texture Texture { get { return texture; } set { texture = value; } }
 }
 
+public delegate void LinkClickEventHandler(dfRichTextLabel sender, dfMarkupTagAnchor tag);
+
 public class dfRichTextLabel : dfControl
 {
 	[SerializeField] string text = "";
 
 	public string Text { get { return text; } set { text = value; } }
+
+	/// <summary>Raised when a link of the text is clicked.</summary>
+	public event LinkClickEventHandler LinkClicked;
+
+	/// <summary>A click on the text's link to href (the host's one-argument message); nothing when the text has no such link.</summary>
+	public void ClickLink(string href)
+	{
+		if (LinkClicked != null && text.Contains("href=\"" + href + "\"")) LinkClicked(this, new dfMarkupTagAnchor(href));
+	}
 }
 
 /// <summary>An &lt;a href="..."&gt; tag of a rich text label, as handed to a link click handler.</summary>
