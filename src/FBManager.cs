@@ -534,10 +534,9 @@ public class FBManager : MonoBehaviour
 		attemptToUpdatebuttons();
 	}
 	
-	/// id number for image used in category of 2 used
     public void sendAchievementToWall(string s, int id)
     {
-		StartCoroutine(SendPostWithMagic(shareAchiev_Link, shareAchiev_ChunkLink, shareAchiev_ImageLink[id], shareAchiev_PostHeader, fbname + shareAchiev_PostText[0] + s + shareAchiev_PostText[1]));
+		StartCoroutine(SendPostWithMagic(shareAchiev_Link, shareAchiev_ChunkLink, shareAchiev_ImageLink[0], shareAchiev_PostHeader, fbname + shareAchiev_PostText[0] + s + shareAchiev_PostText[1]));
 		
     }
 	

@@ -213,7 +213,7 @@ public class StartManager : MonoBehaviour {
 	}
 
 	private void CheckFacebookStatus() {
-		if(fbManager.IsLoggedIn()) {
+		if(fbManager.isLoggedIn()) {
 			facebookLoginButton.Hide();
 			facebookLogoutButton.Show();
 		} else {
