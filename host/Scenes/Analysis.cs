@@ -18,7 +18,7 @@ public static partial class Scenes
 		ui.panelSlide = AnalysisPanel("Slide", ui.panelMain.gameObject, null);
 		ui.panelSlide.Size = new Vector2(640f, 640f);
 		ui.txrSlide = Control<dfTextureSprite>("Slide Image", ui.panelSlide.gameObject);
-		ui.panelMainQuestion = AnalysisPanel("Question Area", ui.panelMain.gameObject, null);
+		ui.panelMainQuestion = AnalysisPanel("Question Area", ui.panelMain.gameObject, null, false);
 		ui.panelQuestion = AnalysisPanel("Question", ui.panelMainQuestion.gameObject, null);
 		ui.panelQuestion.Position = new Vector3(0f, -640f, 0f);
 		ui.panelQuestion.Size = new Vector2(640f, 120f);
