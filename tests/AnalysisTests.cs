@@ -162,6 +162,7 @@ public class AnalysisTests : IDisposable
 		Play.Do("wait 1");
 		Assert.True(UI.panelMain.IsVisible && !UI.panelThanks.IsVisible);
 		Assert.Equal(Subject2, ZooManager.instance.GetActiveSlideID());
+		Assert.Empty(Engine.Errors);
 		Play.Do("press AnalysisUI GotoWorld");
 		Play.Do("wait 2");
 		Assert.Equal("World", Application.loadedLevelName);
