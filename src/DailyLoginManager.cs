@@ -1,8 +1,7 @@
 using UnityEngine;
-using System;
 
 /// <summary>
-/// Shows the daily login screen on the first launch of each day; the start splash waits while it
+/// Shows the daily login screen on the first launch of each day after the first; the start splash waits while it
 /// is loaded. Its okay (through DailyLoginPopUpManager) closes it.
 /// </summary>
 public class DailyLoginManager : MonoBehaviour {
@@ -14,9 +13,10 @@ public class DailyLoginManager : MonoBehaviour {
 	const string LASTDAYKEY = "DailyLoginLastDay";
 
 	void Start () {
-		string today = DateTime.Now.ToString("yyyy-MM-dd");
-		if(PlayerPrefs.GetString(LASTDAYKEY, "") != today){
-			PlayerPrefs.SetString(LASTDAYKEY, today);
+		// Day 0 is the day of first play; the first launch of each later day shows the screen.
+		int day = GameManager.instance.daysSinceFirstPlay;
+		if(PlayerPrefs.GetInt(LASTDAYKEY, 0) != day){
+			PlayerPrefs.SetInt(LASTDAYKEY, day);
 			dailyLoginHolder = (GameObject)Instantiate(DailyLoginPrefab);
 			dailyLoginHolder.name = "DailyLoginHolder_Loaded";
 			GameObject uiRoot = GameObject.Find("UI Root");

@@ -5,7 +5,8 @@ using System.Collections;
 /// The script on a popup: its buttons call these methods (event bindings), and it hands them on to
 /// the scene's PopUpManager with the popup's name. Okay, yes and no close the popup: it plays its
 /// "SlideOut" tween when it has one, and at the end of it the popup has ended and is removed. A
-/// numbered button only reports its ID and leaves the popup open.
+/// numbered button only reports its ID and leaves the popup open. In a scene with no popup manager
+/// the popup only closes.
 /// </summary>
 public class PopUpChild : MonoBehaviour {
 
@@ -43,20 +44,26 @@ public class PopUpChild : MonoBehaviour {
 	}
 	
 	public void popUpDissmissedByUserALT(int ID){
-		manager().popUpDissmissedByUserALT(gameObject.name, ID);
+		if(manager()){
+			popUpManager.popUpDissmissedByUserALT(gameObject.name, ID);
+		}
 	}
 	
 	void dismiss(int TrueFalseOrNill){
 		if(closing){
 			return;
 		}
-		manager().popUpDissmissedByUser(gameObject.name, TrueFalseOrNill);
+		if(manager()){
+			popUpManager.popUpDissmissedByUser(gameObject.name, TrueFalseOrNill);
+		}
 		playTweenWithName("SlideOut");
 	}
 	
 	IEnumerator CustomTrigger(){
 		yield return new WaitForSeconds(customTriggerTime);
-		manager().popUpCustomTrigger(gameObject.name);
+		if(manager()){
+			popUpManager.popUpCustomTrigger(gameObject.name);
+		}
 		playTweenWithName("SlideOut");
 	}
 	
@@ -82,7 +89,9 @@ public class PopUpChild : MonoBehaviour {
 		if(seconds > 0){
 			yield return new WaitForSeconds(seconds);
 		}
-		manager().popUpEnded(gameObject.name);
+		if(manager()){
+			popUpManager.popUpEnded(gameObject.name);
+		}
 		Destroy(gameObject);
 	}
 }
