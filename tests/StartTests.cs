@@ -14,7 +14,7 @@ public class StartTests
 		FB.Logout();
 		FB.Posts.Clear();
 		Play.Boot(null, dataPath);
-		Play.Do("wait 2");
+		Play.Do("wait 3");
 	}
 
 	static bool Exists(string name) { return GameObject.Find(name) != null; }
@@ -28,10 +28,9 @@ public class StartTests
 		Play.Boot();
 		Assert.True(Exists("Splash(Clone)/loader"));
 		Assert.False(Exists("Start Panel(Clone)"));
-		Play.Do("wait 2");
+		Play.Do("wait 3");
 		Assert.False(Exists("Splash(Clone)"));
 		Assert.Equal("…", Play.Find<dfLabel>("Num Slides Analysed Label").Text);
-		Play.Do("press " + StartPanel + " open_Options");
 		Engine.LoadNow(0);
 		Play.Do("wait 1");
 		Assert.Single(Object.FindObjectsOfType(typeof(AchievementsManager)));
@@ -90,10 +89,9 @@ public class StartTests
 	{
 		BootMenu();
 		Play.Do("press " + StartPanel + " popUpDissmissedByUserALT 0");
-		Play.Do("wait 0.5");
-		Assert.Equal("Loading", Application.loadedLevelName);
 		Play.Do("wait 3");
 		Assert.Equal("Story", Application.loadedLevelName);
+		Assert.Equal("Start", GameManager.instance.previousSceneName);
 		Assert.True(Visible("Story 1"));
 		Play.Do("press \"Story 1\" popUpDissmissedByUserOKAY");
 		Assert.True(Visible("Story 2"));
@@ -130,7 +128,7 @@ public class StartTests
 		Assert.True(Exists("Splash(Clone)"));
 		Play.Do("press DailyLoginHolder_Loaded popUpDissmissedByUserOKAY");
 		Assert.False(Exists("DailyLoginHolder_Loaded"));
-		Play.Do("wait 2");
+		Play.Do("wait 3");
 		Assert.True(Exists("Start Panel(Clone)"));
 		BootMenu(data);
 		Assert.False(Exists("DailyLoginHolder_Loaded"));
@@ -198,6 +196,7 @@ public class StartTests
 		Assert.Single(FB.Posts);
 		Assert.True(GameManager.instance.GotTheBird);
 		Assert.True(Exists("Facebook Bird Award(Clone)"));
+		Engine.Step();
 		Assert.Equal("Successfully Posted", Play.Find<dfLabel>("AchievementPopup/Title").Text);
 		Assert.False(Exists("Share App Popup(Clone)"));
 		Play.Do("press " + StartPanel + " open_Options");

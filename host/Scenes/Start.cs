@@ -18,6 +18,7 @@ public static partial class Scenes
 		audio.ac_startupSting = new AudioClip();
 
 		sm.startScreen = screen;
+		sm.SlideCounter = Control<dfLabel>("Slide Counter", screen.gameObject, "");
 		sm.facebookLoginButton = Control<dfButton>("Facebook Login Button", screen.gameObject, "Connect");
 		sm.facebookLogoutButton = Control<dfButton>("Facebook Logout Button", screen.gameObject, "Disconnect");
 
@@ -43,7 +44,7 @@ public static partial class Scenes
 		sm.AchievementsManagerPrefab = achievements;
 
 		// The menu panels; each button's binding calls the panel's StartPanelBridge.
-		GameObject start = MenuPanel("Start Panel", "Play", "Options", "Achievements", "Info", "Reset", "Next Day");
+		GameObject start = MenuPanel("Start Panel", "Play", "Options", "Achievements", "Info", "SUTC", "Reset", "Next Day");
 		start.AddComponent<PopUpChild>();
 		Control<dfLabel>("Slides Analysed", start, "Slides analysed");
 		Add<dfLabel>("Num Slides Analysed Label", start).gameObject.AddComponent<LabelDisabledColour>();
