@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Shows the daily login screen on the first launch of each day after the first; the start splash waits while it
-/// is loaded. Its okay (through DailyLoginPopUpManager) closes it.
+/// Shows the daily login screen on the first launch of each day after the first; the start splash
+/// waits while it is loaded. Its okay (through DailyLoginPopUpManager) closes it.
 /// </summary>
 public class DailyLoginManager : MonoBehaviour {
 

@@ -13,7 +13,8 @@ public class PopUpChild : MonoBehaviour {
 	//the manager to report to; when none is set the scene's popup manager is found
 	public PopUpManager popUpManager;
 	
-	//seconds after the popup opens to the custom moment (the BlackOut popup at full black); below 0 for none. The popup closes after it.
+	//seconds from opening to the custom moment (the BlackOut popup at full black), below 0 for none;
+	//the popup closes after it
 	public float customTriggerTime = -1;
 	
 	bool closing = false;
