@@ -402,10 +402,8 @@ public class ReversiGameplay : MonoBehaviour {
 		KISSmetricsClient kc = (KISSmetricsClient)gameManager.GetComponent("KISSmetricsClient");
 		gameManager.ReversiReturnSuccessfully = won ? 1 : 0;
 		if(won) {
-			if(i_levelProgress > 0) {
+			if(i_levelProgress > 0)
 				gameManager.reversiLevelsWon++;
-				gameManager.IncrementLevelProgressFromReversi();
-			}
 			kc.sendReversiLevelWon();
 			rauc_audioController.PlayGameWinSting();
 		} else {
