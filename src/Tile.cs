@@ -24,11 +24,8 @@ public class Tile : MonoBehaviour {
 		// An upgrade prefab may come without a collider; the tile needs one to be tapped and to
 		// carry its balloons.
 		if (!collider) gameObject.AddComponent("BoxCollider");
-	}
-
-	void Start () {
 		camMan = (CameraManager)Camera.main.GetComponent("CameraManager");
-		realCenter = getRealCenter();
+		getRealCenter();
 	}
 
 	void Update () {

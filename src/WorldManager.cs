@@ -1423,7 +1423,7 @@ public class WorldManager : MonoBehaviour {
                         gameManager.ShouldShowPopUpForBalloonAward =false; 
                     }
 
-                    gameManager.reversiSpecialPotions[randonmBonusNumber]++;
+                    updatePotionToNextLevel(randonmBonusNumber + 1);
 
                     Tile tile = (Tile)tileToAttach.GetComponent("Tile");
                     showAdditionalReversiSprite(randonmBonusNumber, tile.getRealCenter() + new Vector3(-20f, 10, 20f));
