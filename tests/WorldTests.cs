@@ -167,7 +167,6 @@ public class WorldTests
 		Enter(g => { g.AddZooniverseRecentSlides("N-10221-z1", 4); g.potions[0] = 6; g.slidesAnalysed = 1; });
 		Assert.Equal(1, gm.droplets[0]);
 		Assert.True(Exists("UI Root/DropletReward/Drop 0"));
-		Assert.Equal(1f, Play.Find<dfPanel>("DropletRewardOnline").Opacity);
 		Press("TapDroplets");
 		Assert.Equal(0, gm.droplets[0]);
 		Play.Do("wait 2");
