@@ -130,10 +130,11 @@ public static partial class Scenes
 		Control<dfPanel>("PanelHolder3inarow", pm.AlertPopupPrefabMatchThree);
 		Control<dfPanel>("PanelHolderupgrade", pm.AlertPopupPrefabMatchThree, null, false);
 		pm.AwardPopupPrefab = Popup("AwardPopUp", pm);
-		foreach (string part in new[] { "TextBalloon", "oddsBalloons", "oddsGift", "oddsAnalysed" }) Control<dfPanel>(part, pm.AwardPopupPrefab);
+		// The balloon parts show unless the popup's type turns the others on.
+		foreach (string part in new[] { "TextBalloon", "oddsBalloons", "oddsGift", "oddsAnalysed" }) Control<dfPanel>(part, pm.AwardPopupPrefab, null, part.Contains("Balloon"));
 		foreach (string part in new[] { "TextGift", "TextAnalysed" })
 		{
-			dfPanel text = Control<dfPanel>(part, pm.AwardPopupPrefab);
+			dfPanel text = Control<dfPanel>(part, pm.AwardPopupPrefab, null, false);
 			Control<dfLabel>("Label_Title", text.gameObject);
 			Control<dfLabel>("Label_Body", text.gameObject);
 		}
@@ -166,16 +167,17 @@ public static partial class Scenes
 		slideOut.Length = 0.5f;
 		slideOut.EndValue = new Vector3(0f, -1200f, 0f);
 		GameObject back = Control<dfPanel>("BackPannel", popup).gameObject;
+		// The "a" parts show unless the popup's name turns the "b" ones on.
 		foreach (string part in new[] { "texta", "textb" })
 		{
-			GameObject text = Control<dfPanel>(part, back).gameObject;
+			GameObject text = Control<dfPanel>(part, back, null, part == "texta").gameObject;
 			Control<dfLabel>("Title", text);
 			Control<dfLabel>("Text", text);
 		}
 		Control<dfSprite>("arrowBottel", back);
-		Control<dfSprite>("arrowPlus", back);
+		Control<dfSprite>("arrowPlus", back, null, false);
 		Control<dfPanel>("oddsa panel", popup);
-		Control<dfPanel>("oddsb panel", popup);
+		Control<dfPanel>("oddsb panel", popup, null, false);
 		return popup;
 	}
 }
