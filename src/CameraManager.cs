@@ -15,7 +15,6 @@ public class CameraManager : MonoBehaviour {
 	float speed = 3f;
 	float tileDistance = 60f;
 
-	int targetTileID = -1;
 	float unPauseTimer = -1f;
 
 	float shakeTimer = 0f;
@@ -52,7 +51,6 @@ public class CameraManager : MonoBehaviour {
 	/// unPause; otherwise it flies back to the whole map at once.
 	/// </summary>
 	public void StartWithTarget (int tileID, Vector3 center, Vector3 size, bool stayOnTile) {
-		targetTileID = tileID;
 		if (size.magnitude > 0f) tileDistance = size.magnitude * 2f;
 		target = viewOf(center);
 		basePosition = target;
@@ -75,7 +73,6 @@ public class CameraManager : MonoBehaviour {
 	/// <summary>Flies back to the whole map now.</summary>
 	public void GotoReset () {
 		target = homePosition;
-		targetTileID = -1;
 		unPauseTimer = -1f;
 	}
 

@@ -72,7 +72,9 @@ public class WorldTests
 	{
 		Return(1, 3, false, g => g.potions[0] = 2);
 		Assert.Equal(0, gm.potions[0]);
-		Play.Do("wait 0.1");
+		Assert.Equal(-20f, Camera.main.transform.position.x);		// over tile 16
+		Play.Do("wait 3");
+		Assert.InRange(Camera.main.transform.position.x, -0.5f, 0.5f);
 		Assert.Equal(-1, gm.world[1, 3]);
 		Assert.Equal(-1, gm.activeTile[0]);
 		Assert.Empty(Engine.Errors);
@@ -181,7 +183,6 @@ public class WorldTests
 	[Fact]
 	public void OfflineNoDropletRewardShowsAndTheOfflineIndicatorDoes()
 	{
-		Play.Boot();
 		Engine.Reachability = NetworkReachability.NotReachable;
 		try
 		{
