@@ -303,10 +303,14 @@ public class AnalysisTests : IDisposable
 	{
 		Play.Boot();
 		Play.Do("wait 2");
+		GameManager.instance.activeTile = new[] { 2, 2 };
+		GameManager.instance.ReversiReturnSuccessfully = 1;
+		GameManager.instance.GoToWorldScene();
+		Play.Do("wait 2");
 		Engine.Broadcast("OnApplicationPause", true);
 		Play.Do("wait 1");
 		List<System.Text.Json.Nodes.JsonObject> events = server.Events;
-		foreach (string name in new[] { "Played for first time", "Opened game", "Closed" })
+		foreach (string name in new[] { "Played for first time", "Opened game", "Reversi level complete", "Closed" })
 			Assert.Contains(events, e => (string)e["action"] == "e" && (string)e["_n"] == name);
 		Assert.Single(events.Select(e => (string)e["_p"]).Distinct());
 		Assert.StartsWith("Random_ID_", (string)events[0]["_p"]);
