@@ -1246,6 +1246,7 @@ public class ZooManager : MonoBehaviour
                 SetWebRequestFinished ("PostSignUp completed");
             }
         } else {
+            SetWebRequestFinished ("PostSignUp error");
             Log("PostSignUp error: " + www.error, ZooManagerLogType.Error);
         }
     }

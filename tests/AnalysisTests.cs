@@ -100,6 +100,17 @@ public class AnalysisTests : IDisposable
 	}
 
 	[Fact]
+	public void AFailedSignUpIsTriedAgainOnceTheServerAnswers()
+	{
+		server.Stop();
+		Play.Boot();
+		Play.Do("wait 3");
+		StartServer(null);
+		Play.Do("wait 3");
+		Assert.NotEqual("", GameManager.instance.GetZooniverseAPIKey());
+	}
+
+	[Fact]
 	public void DatasetChoiceTakesTheActiveDatasetOfLowestPriority()
 	{
 		ServeChangedData("datasets.json", "\"active\": false, \"priority\": 0", "\"active\": true, \"priority\": 0");
