@@ -273,7 +273,7 @@ public class AnalysisTests : IDisposable
 	}
 
 	[Fact]
-	public void CommunityMatchCheckRemovesAMismatchAndWaitsForEnoughClassifications()
+	public async System.Threading.Tasks.Task CommunityMatchCheckRemovesAMismatchAndWaitsForEnoughClassifications()
 	{
 		ConfigParams.useControlSlides = false;
 		ConfigParams.giveRewardsForRepeatAnalyses = true;
@@ -288,11 +288,11 @@ public class AnalysisTests : IDisposable
 
 		HttpClient http = new HttpClient();
 		for (int i = 0; i < 2; i++)
-			http.PostAsync(server.BaseUrl + "/projects/hard_cell/workflows/w/classifications", new FormUrlEncodedContent(new Dictionary<string, string>
+			await http.PostAsync(server.BaseUrl + "/projects/hard_cell/workflows/w/classifications", new FormUrlEncodedContent(new Dictionary<string, string>
 			{
 				["classification[subject_ids][]"] = Subject2, ["classification[annotations][0][a-1]"] = "1", ["classification[annotations][1][a-2]"] = "3",
 				["classification[annotations][2][a-3]"] = "3", ["classification[annotations][3][a-4]"] = "1", ["classification[annotations][4][a-5]"] = "0"
-			})).Wait();
+			}));
 		Play.Do("wait 4");
 		Assert.Equal("N-13310-AHC0000002,", GameManager.instance.GetzooniverseRecentSlides(0));
 	}

@@ -24,7 +24,7 @@ public class ReplacementServer
 			Console.Error.WriteLine("usage: Server PORT [DATA_FOLDER] [STATE_FOLDER]");
 			return 2;
 		}
-		ReplacementServer server = Start(port, args.Length > 1 ? args[1] : null, args.Length > 2 ? args[2] : "server-state");
+		ReplacementServer server = Start(port, args.Length > 1 ? args[1] : null, args.Length > 2 ? args[2] : null);
 		Console.WriteLine("listening on " + server.BaseUrl + ", data " + server.data + ", state " + server.state);
 		Thread.Sleep(Timeout.Infinite);
 		return 0;
@@ -46,8 +46,8 @@ public class ReplacementServer
 	ReplacementServer(int port, string data, string state)
 	{
 		this.data = string.IsNullOrEmpty(data) ? DefaultData : data;
-		this.state = state;
-		Directory.CreateDirectory(state);
+		this.state = string.IsNullOrEmpty(state) ? Path.Combine(AppContext.BaseDirectory, "state") : state;
+		Directory.CreateDirectory(this.state);
 		groups = (JsonArray)JsonNode.Parse(File.ReadAllText(Path.Combine(this.data, "groups.json")));
 		foreach (JsonNode c in (JsonArray)JsonNode.Parse(File.ReadAllText(Path.Combine(this.data, "classifications.json")))) classifications.Add((JsonObject)c);
 		foreach (JsonObject c in Lines("classifications.jsonl")) classifications.Add(c);
@@ -57,8 +57,9 @@ public class ReplacementServer
 		listener.Prefixes.Add(BaseUrl + "/");
 	}
 
-	/// <summary>Starts listening on 127.0.0.1:port; data null means the shipped data folder.</summary>
-	public static ReplacementServer Start(int port, string data = null, string state = "server-state")
+	/// <summary>Starts listening on 127.0.0.1:port; data null or empty means the shipped data folder, state
+	/// null the folder "state" next to the server's assembly.</summary>
+	public static ReplacementServer Start(int port, string data, string state)
 	{
 		ReplacementServer server = new ReplacementServer(port, data, state);
 		server.listener.Start();
