@@ -24,7 +24,7 @@ public class GameManager : MonoBehaviour {
 	public int[] activeTile = new int[] {-1, -1};				//{col,row} of the tile being played, -1 for none
 	public int ReversiReturnSuccessfully = -1;					//-1 none, 0 lost, 1 won
 	public int CompleteWorldCount;
-	public int[] CompleteWorldCountNEWREVERSILEVELSTART = new int[] {1, 11, 21};	//first fresh level of each world
+	public int[] CompleteWorldCountNEWREVERSILEVELSTART = new int[] {1};		//first fresh level of each later world
 	public int reversiLevelsWon;
 
 	// World, [col,row]
@@ -335,7 +335,7 @@ public class GameManager : MonoBehaviour {
 		balloons = Grid(0);
 		balloonsBad = Grid(0);
 		reversiReservedLevels = Grid(NO_LEVEL);
-		potions = new int[] {5 * Number_of_Droplets_That_Make_up_a_SpecialPotion, 0, 0, 0};
+		potions = new int[] {5 * Number_of_Droplets_That_Make_up_a_SpecialPotion, 0, 0, 0};	//a full stock of 5 special potions, as after a world reset
 		reversiSpecialPotions = new int[3];
 		reversiSpecialPotionsActivated = new int[3];
 		droplets = new int[4];
