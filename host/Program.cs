@@ -16,6 +16,7 @@ public static class Program
 		string line;
 		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
 			Console.Write(Runner.Execute(line));
+		Engine.WaitForRequests();
 		return 0;
 	}
 }

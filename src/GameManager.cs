@@ -207,16 +207,23 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	public void ClearReversiReservedTile () {
 		if (activeTile[0] > -1 && activeTile[1] > -1) reversiReservedLevels[activeTile[0], activeTile[1]] = NO_LEVEL;
-		if (reversiLevelToServe >= reversiLevelProgress) reversiLevelProgress = reversiLevelToServe + 1;
+		if (reversiLevelToServe >= reversiLevelProgress) reversiLevelProgress = NextLevel(reversiLevelToServe);
 	}
 
 	/// <summary>
 	/// After a tutorial level the next level is served on the same tile.
 	/// </summary>
 	public void IncrementLevelProgressFromReversi () {
-		reversiLevelProgress = reversiLevelToServe + 1;
+		reversiLevelProgress = NextLevel(reversiLevelToServe);
 		reversiLevelToServe = reversiLevelProgress;
 		if (activeTile[0] > -1 && activeTile[1] > -1) reversiReservedLevels[activeTile[0], activeTile[1]] = reversiLevelToServe;
+	}
+
+	/// <summary>
+	/// The level after this one: the next level file, or level 1 again after the last file.
+	/// </summary>
+	int NextLevel (int level) {
+		return Resources.Load("Levels Linear 1/reversilevel" + (level + 1), typeof(TextAsset)) != null ? level + 1 : 1;
 	}
 
 	public void SetreversiLevelProgress (int level) { reversiLevelProgress = level; }

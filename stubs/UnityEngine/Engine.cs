@@ -457,7 +457,8 @@ namespace UnityEngine
 			PlayerPrefs.Flush();
 		}
 
-		static void WaitForRequests()
+		/// <summary>Waits for the WWW requests in flight (each frame does, and the host at its end).</summary>
+		public static void WaitForRequests()
 		{
 			foreach (WWW www in requests.ToList())
 			{
