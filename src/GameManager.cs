@@ -24,7 +24,7 @@ public class GameManager : MonoBehaviour {
 	public int[] activeTile = new int[] {-1, -1};				//{col,row} of the tile being played, -1 for none
 	public int ReversiReturnSuccessfully = -1;					//-1 none, 0 lost, 1 won
 	public int CompleteWorldCount;
-	public int[] CompleteWorldCountNEWREVERSILEVELSTART = new int[] {1, 11, 21};	//first fresh level of each world
+	public int[] CompleteWorldCountNEWREVERSILEVELSTART = new int[] {1};		//first fresh level of each later world
 	public int reversiLevelsWon;
 
 	// World, [col,row]
@@ -207,16 +207,23 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	public void ClearReversiReservedTile () {
 		if (activeTile[0] > -1 && activeTile[1] > -1) reversiReservedLevels[activeTile[0], activeTile[1]] = NO_LEVEL;
-		if (reversiLevelToServe >= reversiLevelProgress) reversiLevelProgress = reversiLevelToServe + 1;
+		if (reversiLevelToServe >= reversiLevelProgress) reversiLevelProgress = NextLevel(reversiLevelToServe);
 	}
 
 	/// <summary>
 	/// After a tutorial level the next level is served on the same tile.
 	/// </summary>
 	public void IncrementLevelProgressFromReversi () {
-		reversiLevelProgress = reversiLevelToServe + 1;
+		reversiLevelProgress = NextLevel(reversiLevelToServe);
 		reversiLevelToServe = reversiLevelProgress;
 		if (activeTile[0] > -1 && activeTile[1] > -1) reversiReservedLevels[activeTile[0], activeTile[1]] = reversiLevelToServe;
+	}
+
+	/// <summary>
+	/// The level after this one: the next level file, or level 1 again after the last file.
+	/// </summary>
+	int NextLevel (int level) {
+		return Resources.Load("Levels Linear 1/reversilevel" + (level + 1), typeof(TextAsset)) != null ? level + 1 : 1;
 	}
 
 	public void SetreversiLevelProgress (int level) { reversiLevelProgress = level; }
@@ -335,7 +342,7 @@ public class GameManager : MonoBehaviour {
 		balloons = Grid(0);
 		balloonsBad = Grid(0);
 		reversiReservedLevels = Grid(NO_LEVEL);
-		potions = new int[] {5 * Number_of_Droplets_That_Make_up_a_SpecialPotion, 0, 0, 0};
+		potions = new int[] {5 * Number_of_Droplets_That_Make_up_a_SpecialPotion, 0, 0, 0};	//a full stock of 5 special potions, as after a world reset
 		reversiSpecialPotions = new int[3];
 		reversiSpecialPotionsActivated = new int[3];
 		droplets = new int[4];
