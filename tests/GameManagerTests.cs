@@ -90,5 +90,10 @@ public class GameManagerTests : IDisposable
 		gm.CalculateReversiLevel();
 		gm.ClearReversiReservedTile();
 		Assert.Equal(new int[] {2, 0}, gm.getNextReversiLevelIDForTile(2, 3));
+
+		// After the last level file the progress starts again at level 1.
+		gm.SetreversiLevelToServe(5);
+		gm.ClearReversiReservedTile();
+		Assert.Equal(new int[] {1, 0}, gm.getNextReversiLevelIDForTile(2, 3));
 	}
 }
