@@ -98,10 +98,14 @@ public class ReplacementServer
 			byte[] body;
 			try { lock (this) status = Handle(context.Request, out body); }
 			catch (Exception e) { status = 500; body = Encoding.UTF8.GetBytes(e.Message); }
-			context.Response.StatusCode = status;
-			context.Response.ContentLength64 = body.Length;
-			context.Response.OutputStream.Write(body, 0, body.Length);
-			context.Response.Close();
+			try
+			{
+				context.Response.StatusCode = status;
+				context.Response.ContentLength64 = body.Length;
+				context.Response.OutputStream.Write(body, 0, body.Length);
+				context.Response.Close();
+			}
+			catch (Exception) { }	// the client went away, or the server was stopped meanwhile
 		}
 	}
 
