@@ -15,13 +15,10 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Color color = Color.white;
-		public Texture mainTexture;
 		public Shader shader;
 		[SerializeField] Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source) { color = source.color; mainTexture = source.mainTexture; shader = source.shader; colors = new Dictionary<string, Color>(source.colors); }
 		public void SetColor(string property, Color value) { colors[property] = value; if (property == "_Color") color = value; }
-		public Color GetColor(string property) { return property == "_Color" ? color : colors.TryGetValue(property, out Color c) ? c : Color.white; }
 		public void SetFloat(string property, float value) { }
 	}
 
@@ -31,9 +28,6 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public Material material;
-		public Material sharedMaterial { get { return material; } set { material = value; } }
-		public Material[] materials = new Material[0];
-		public int sortingOrder;
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 	}
@@ -46,9 +40,6 @@ namespace UnityEngine
 	}
 	public class LineRenderer : Renderer
 	{
-		public void SetPosition(int index, Vector3 position) { }
-		public void SetVertexCount(int count) { }
-		public void SetWidth(float start, float end) { }
 		public void SetColors(Color start, Color end) { }
 	}
 
@@ -70,13 +61,11 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f, pitch = 1f, time;
-		public bool mute, loop, playOnAwake = true;
+		public float volume = 1f;
+		public bool mute;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = clip != null; }
-		public void Play(ulong delay) { Play(); }
 		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
 		public void PlayDelayed(float delay) { Play(); }
 		public void PlayOneShot(AudioClip clip) { }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { }
@@ -87,47 +76,34 @@ namespace UnityEngine
 	{
 		public ParticleSystemSimulationSpace simulationSpace;
 		public int maxParticles = 1000;
-		public bool enableEmission = true, loop, playOnAwake;
-		public float emissionRate, startSize, startSpeed, startLifetime, duration, startDelay;
+		public bool loop;
 		public Color startColor = Color.white;
 		public bool isPlaying { get; private set; }
-		public bool isStopped { get { return !isPlaying; } }
 		public void Play() { isPlaying = true; }
-		public void Play(bool withChildren) { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
 		public void Clear() { }
-		public void Emit(int count) { }
 	}
 
 	public class Animator : Behaviour
 	{
 		[SerializeField] Dictionary<string, object> parameters = new Dictionary<string, object>();
-		public float speed = 1f;
 		public void SetBool(string name, bool value) { parameters[name] = value; }
 		public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
-		public void SetInteger(string name, int value) { parameters[name] = value; }
-		public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
 		public void SetFloat(string name, float value) { parameters[name] = value; }
 		public void SetTrigger(string name) { parameters[name] = true; }
 		public void ResetTrigger(string name) { parameters.Remove(name); }
 		public void Play(string state, int layer = -1, float normalizedTime = 0f) { parameters["state"] = state; }
 	}
 
-	public enum LightType { Spot, Directional, Point }
 	public class Light : Behaviour
 	{
-		public float intensity = 1f, range = 10f;
-		public Color color = Color.white;
-		public LightType type = LightType.Directional;
+		public float intensity = 1f;
 	}
 
 	/// <summary>A camera with a plain linear mapping: the screen spans orthographicSize*2 world units in height around the camera.</summary>
 	public class Camera : Behaviour
 	{
-		public float orthographicSize = 5f, fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
-		public bool orthographic = true;
-		public Color backgroundColor = Color.black;
-		public int cullingMask = -1;
+		public float orthographicSize = 5f;
 		public static Camera main
 		{
 			get
@@ -151,12 +127,10 @@ namespace UnityEngine
 	}
 
 	public class GUIStyle { }
-	public class GUISkin { }
 	/// <summary>IMGUI: draws nothing and no button is ever pressed.</summary>
 	public static class GUI
 	{
 		public static bool changed;
-		public static GUISkin skin;
 		public static void Label(Rect position, string text) { }
 		public static void Label(Rect position, string text, string style) { }
 		public static void Label(Rect position, string text, GUIStyle style) { }
@@ -167,7 +141,6 @@ namespace UnityEngine
 	namespace SocialPlatforms
 	{
 		public interface ILocalUser { bool authenticated { get; } void Authenticate(Action<bool> callback); }
-		public interface IAchievement { }
 	}
 	/// <summary>Platform achievements: nobody is ever signed in, so reports fail and no UI shows.</summary>
 	public static class Social
@@ -183,7 +156,6 @@ namespace UnityEngine
 		public static void ShowAchievementsUI() { }
 	}
 
-	public class AndroidJavaException : Exception { public AndroidJavaException(string message) : base(message) { } }
 	/// <summary>Android JNI on a device with no Android packages: every call answers an empty object.</summary>
 	public class AndroidJavaObject : IDisposable
 	{
@@ -192,8 +164,6 @@ namespace UnityEngine
 		public void Call(string methodName, params object[] args) { }
 		public T Get<T>(string fieldName) { return Empty<T>(); }
 		public T GetStatic<T>(string fieldName) { return Empty<T>(); }
-		public T CallStatic<T>(string methodName, params object[] args) { return Empty<T>(); }
-		public void CallStatic(string methodName, params object[] args) { }
 		static T Empty<T>() { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("") : default(T); }
 		public void Dispose() { }
 	}

@@ -25,7 +25,6 @@ namespace UnityEngine
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
-		public bool allowSceneActivation = true;
 	}
 
 	public static class Time
@@ -34,10 +33,8 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
 		public static int frameCount { get; private set; }
 		public static float timeScale = 1f;
-		public static float fixedDeltaTime = 0.02f;
 		static float levelLoadTime;
 		public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
 		internal static void Advance(float step)
@@ -54,10 +51,8 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return false; } }
 		public static void Log(object message) { Engine.Log.WriteLine(message); }
 		public static void Log(object message, Object context) { Log(message); }
-		public static void LogWarning(object message) { Engine.Log.WriteLine("[Warning] " + message); }
 		public static void LogError(object message) { Engine.Log.WriteLine("[Error] " + message); }
 		public static void LogException(Exception e) { Engine.LogException(e); }
 	}
@@ -67,9 +62,7 @@ namespace UnityEngine
 		public static string persistentDataPath { get { Directory.CreateDirectory(Engine.DataPath); return Engine.DataPath; } }
 		public static string loadedLevelName { get { return Engine.loadedLevelName; } }
 		public static int loadedLevel { get { return Engine.loadedLevel; } }
-		public static int levelCount { get { return Engine.SceneCount; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
 		public static NetworkReachability internetReachability { get { return Engine.Reachability; } }
 		public static void LoadLevel(string name) { LoadLevel(IndexOf(name)); }
 		public static void LoadLevel(int index) { Engine.LoadLevel(index, null); }
@@ -100,8 +93,6 @@ namespace UnityEngine
 		public static int width { get { return Engine.ScreenWidth; } }
 		public static int height { get { return Engine.ScreenHeight; } }
 		public static ScreenOrientation orientation { get { return Engine.Orientation; } set { Engine.Orientation = value; } }
-		public static float dpi { get { return 320f; } }
-		public static int sleepTimeout;
 	}
 
 	public static class SystemInfo
@@ -109,23 +100,18 @@ namespace UnityEngine
 		public static int systemMemorySize { get { return Engine.SystemMemory; } }
 		public static int graphicsMemorySize { get { return Engine.GraphicsMemory; } }
 		public static string deviceUniqueIdentifier { get { return Engine.DeviceId; } }
-		public static string deviceModel { get { return "stand-in device"; } }
-		public static string operatingSystem { get { return "stand-in OS"; } }
 	}
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public TouchPhase phase;
 	}
 
-	/// <summary>Keys and touches fed by the host: a pressed key is down for one frame, then up for one frame.</summary>
+	/// <summary>Keys fed by the host: a pressed key is down for one frame, then up for one frame. There are no touches: taps reach the tapped object's OnMouseDown/OnMouseUp.</summary>
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-		static readonly List<Touch> touches = new List<Touch>();
-		public static Vector3 mousePosition;
 
 		/// <summary>Presses a key in the next frame and releases it in the frame after.</summary>
 		public static void PressKey(KeyCode key) { down.Add(key); held.Add(key); }
@@ -135,9 +121,8 @@ namespace UnityEngine
 			foreach (KeyCode k in held.Where(k => down.Contains(k))) up.Add(k);
 			foreach (KeyCode k in up) held.Remove(k);
 			down.Clear();
-			touches.Clear();
 		}
-		internal static void Reset() { down.Clear(); held.Clear(); up.Clear(); touches.Clear(); }
+		internal static void Reset() { down.Clear(); held.Clear(); up.Clear(); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
@@ -145,11 +130,8 @@ namespace UnityEngine
 		public static bool GetKey(string name) { return GetKey(Parse(name)); }
 		public static bool GetKeyUp(string name) { return GetKeyUp(Parse(name)); }
 		static KeyCode Parse(string name) { return Enum.TryParse(name.Replace(" ", ""), true, out KeyCode k) ? k : KeyCode.None; }
-		public static int touchCount { get { return touches.Count; } }
-		public static Touch GetTouch(int index) { return touches[index]; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
-		public static bool GetMouseButton(int button) { return false; }
+		public static int touchCount { get { return 0; } }
+		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
 		public static void ResetInputAxes() { down.Clear(); held.Clear(); up.Clear(); }
 	}
 
@@ -208,8 +190,6 @@ namespace UnityEngine
 		public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { dirty |= Values.Remove(key); }
-		public static void DeleteAll() { Values.Clear(); dirty = true; }
 	}
 
 	public class TextAsset : Object
@@ -239,7 +219,5 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public static bool Raycast(Ray ray, out RaycastHit hit) { hit = new RaycastHit(); return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { hit = new RaycastHit(); return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask) { hit = new RaycastHit(); return false; }
 	}
 }

@@ -85,22 +85,16 @@ namespace UnityEngine
 		public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? "").Replace("%20", "+"); }
 	}
 
-	public enum TextureFormat { ARGB32, RGB24, RGBA32 }
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
 
 	public class Texture : Object
 	{
 		public int width, height;
-		public FilterMode filterMode;
-		public TextureWrapMode wrapMode;
 	}
 
 	public class Texture2D : Texture
 	{
 		byte[] data = new byte[0];
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 		public bool LoadImage(byte[] data) { this.data = data ?? new byte[0]; return true; }
 		public byte[] EncodeToPNG() { return data; }
 		public byte[] EncodeToJPG() { return data; }
