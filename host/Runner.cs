@@ -28,6 +28,8 @@ public static class Runner
 			{
 				GameObject go = GameObject.Find(arg(1) ?? "");
 				if (go == null) return "no object " + arg(1) + "\n";
+				dfControl control = go.GetComponent<dfControl>();
+				if (control != null && !(control.IsVisible && control.IsInteractive)) return arg(1) + " is hidden or turned off\n";
 				string value = arg(3);
 				go.SendMessage(arg(2), value == null ? null : int.TryParse(value, out int n) ? n : (object)value, SendMessageOptions.DontRequireReceiver);
 				Engine.Step();

@@ -61,4 +61,13 @@ public static partial class Scenes
 		source.clip = new AudioClip();
 		return source;
 	}
+
+	/// <summary>A music source as the editor sets it: volume 0 and playing from the scene's start, so the scripts fade it in.</summary>
+	public static AudioSource Music(GameObject go)
+	{
+		AudioSource source = Audio(go);
+		source.volume = 0f;
+		source.Play();
+		return source;
+	}
 }

@@ -1,11 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// Click handler with no action.
+/// Closes the rate prompt; it comes back once ConfigParams.ratePopupRemindTimeMinutes have passed.
 /// </summary>
 public class RateLaterButton : MonoBehaviour {
 	
 	public void click() 
 	{	
+		((PopUpChild)transform.parent.GetComponent("PopUpChild")).popUpDissmissedByUserNO();
 	}
 }

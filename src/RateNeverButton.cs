@@ -1,11 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// Click handler with no action.
+/// Closes the rate prompt for good: RatePopupHandler no longer shows it.
 /// </summary>
 public class RateNeverButton : MonoBehaviour {
 	
 	public void click() 
 	{	
+		PlayerPrefs.SetInt(RatePopupHandler.NEVERKEY, 1);
+		((PopUpChild)transform.parent.GetComponent("PopUpChild")).popUpDissmissedByUserNO();
 	}
 }

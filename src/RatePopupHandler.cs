@@ -8,13 +8,14 @@ using System;
 public class RatePopupHandler {
 
 	const string LASTSHOWNKEY = "RatePopupLastShown";
+	public const string NEVERKEY = "RatePopupNever";
 
 	/// <summary>
-	/// True when the prompt is due; the time it is shown is saved, so the next comes
+	/// True when the prompt is due and the player has not chosen never; the time it is shown is saved, so the next comes
 	/// ConfigParams.ratePopupRemindTimeMinutes later.
 	/// </summary>
 	public static bool ShouldShowRatePopup(){
-		if(GameManager.instance.reversiLevelsWon < ConfigParams.ratePopupLevelCompletionsRequired){
+		if(GameManager.instance.reversiLevelsWon < ConfigParams.ratePopupLevelCompletionsRequired || PlayerPrefs.GetInt(NEVERKEY, 0) == 1){
 			return false;
 		}
 		DateTime now = DateTime.Now;

@@ -30,6 +30,7 @@ public class ReversiDFGUI : MonoBehaviour {
 	public dfLabel dfl_finishText;
 	public dfButton dfb_finishContinue;
 	public dfButton dfb_finishWorld;
+	public dfButton dfb_finishShare;
 
 	// Mode names and rules, by objective mode '1' to '5'
 	private string[] sA_modeNames = new string[]{"Revival Full", "Revival Target", "Control Points", "Grab", "Big Upgrade"};
@@ -190,6 +191,9 @@ public class ReversiDFGUI : MonoBehaviour {
 			dfb_finishContinue.Hide();
 			dfb_finishWorld.Show();
 		}
+		// a win can be shared: the post names the level
+		((FaceBookShareButton)dfb_finishShare.GetComponent("FaceBookShareButton")).setString(rg_gameplayController.GetLevelProgress().ToString());
+		dfb_finishShare.IsVisible = won;
 		dfp_finishPanel.Show();
 		StartCoroutine(rauc_audioController.PlayPanelSlideIn0p5());
 	}

@@ -8,13 +8,19 @@ using Xunit;
 
 public static class Play
 {
-	/// <summary>A fresh start of the program in the scene named (default: the first), with a new data folder unless one is given.</summary>
+	/// <summary>
+	/// A fresh start of the program, with a new data folder unless one is given, in the first scene, which makes the
+	/// persistent managers, then in the scene named when one is.
+	/// </summary>
 	public static void Boot(string scene = null, string dataPath = null)
 	{
 		Engine.Reset();
 		Engine.Log = TextWriter.Null;
 		Engine.DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-		Runner.Start(scene);
+		Runner.Start(null);
+		if (scene == null || scene == "Start") return;
+		Engine.LoadNow(Engine.SceneIndex(scene));
+		Engine.Step();
 	}
 
 	public static string Do(string command) { return Runner.Execute(command); }

@@ -166,6 +166,28 @@ public class StartTests
 	}
 
 	[Fact]
+	public void RateNeverKeepsThePromptAwayOnLaterLaunchesPastTheRemindTime()
+	{
+		string data = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
+		BootMenu(data);
+		GameManager.instance.reversiLevelsWon = ConfigParams.ratePopupLevelCompletionsRequired;
+		GameManager.instance.SavePrefs();
+		Engine.LoadNow(0);
+		Play.Do("wait 3.1");
+		Play.Do("press \"Rate Popup(Clone)/Rate Never\" click");
+		Assert.False(Exists("Rate Popup(Clone)"));
+		int minutes = ConfigParams.ratePopupRemindTimeMinutes;
+		ConfigParams.ratePopupRemindTimeMinutes = 0;
+		try
+		{
+			BootMenu(data);
+			Play.Do("wait 3.1");
+			Assert.False(Exists("Rate Popup(Clone)"));
+		}
+		finally { ConfigParams.ratePopupRemindTimeMinutes = minutes; }
+	}
+
+	[Fact]
 	public void AnAchievementShowsItsPopupOnceAndTheButtonOpensTheAchievementsPanel()
 	{
 		BootMenu();
@@ -227,11 +249,16 @@ public class StartTests
 	}
 
 	[Fact]
-	public void TheSavedSoundAndMusicSettingsMuteTheStartAndStoryAudio()
+	public void TheStartMusicFadesInAndTheSavedSoundAndMusicSettingsMuteTheStartAndStoryAudio()
 	{
 		BootMenu();
 		AudioSource[] sources = GameObject.Find("Start Manager").GetComponents<AudioSource>();
 		Assert.DoesNotContain(sources, s => s.mute);
+		AudioSource music = Play.Find<StartAudio>("Start Manager").as_music;
+		Assert.True(music.isPlaying);
+		Assert.InRange(music.volume, 0.2f, 0.4f);
+		Play.Do("wait 7");
+		Assert.True(music.volume >= 1f);
 		GameManager.instance.soundOn = false;
 		GameManager.instance.musicOn = false;
 		Engine.Step();

@@ -82,6 +82,7 @@ public static partial class Scenes
 		ui.bonusBalloonBounceIn.MemberName = "RelativePosition";
 		Control<dfButton>("Analyse Another", ui.panelThanks.gameObject, "Analyse another");
 		Control<dfButton>("Play", ui.panelThanks.gameObject, "Play");
+		Control<dfButton>("Share", ui.panelThanks.gameObject, "Share").gameObject.AddComponent<FaceBookShareButton>();
 		ui.particleThanks = Add<ParticleSystem>("Thanks Particles", ui.panelThanks.gameObject);
 
 		ui.panelPotionThanks = AnalysisPanel("Potion Thanks Panel", root, "Thanks! You earned a potion.", false);

@@ -46,6 +46,8 @@ public static partial class Scenes
 		gui.dfb_finishContinue.gameObject.AddComponent<FinishReversi>();
 		gui.dfb_finishWorld = Control<dfButton>("Finish World Button", gui.dfp_finishPanel.gameObject, "Back to the world");
 		gui.dfb_finishWorld.gameObject.AddComponent<FinishReversi>();
+		gui.dfb_finishShare = Control<dfButton>("Finish Share Button", gui.dfp_finishPanel.gameObject, "Share");
+		gui.dfb_finishShare.gameObject.AddComponent<FaceBookShareButton>();
 
 		ReversiPopupManager popups = Add<ReversiPopupManager>("PopupController");
 		popups.dfp_specialPotPopup = Control<dfPanel>("Special Potion Popup", root, null, false);

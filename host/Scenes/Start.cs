@@ -12,7 +12,7 @@ public static partial class Scenes
 		StartManager sm = manager.AddComponent<StartManager>();
 		manager.AddComponent<StartPopUpManager>();
 		StartAudio audio = manager.AddComponent<StartAudio>();
-		audio.as_music = Audio(manager);
+		audio.as_music = Music(manager);
 		audio.as_soundFX = Audio(manager);
 		audio.acA_buttonSounds = new AudioClip[] { new AudioClip() };
 		audio.ac_startupSting = new AudioClip();
@@ -124,7 +124,7 @@ public static partial class Scenes
 			Control<dfButton>("Okay", story.storyScreens[i].gameObject, "Okay");
 		}
 		StoryAudio audio = Add<StoryAudio>("StoryAudio");
-		audio.as_music = Audio(audio.gameObject);
+		audio.as_music = Music(audio.gameObject);
 		audio.as_soundFX = Audio(audio.gameObject);
 		audio.ac_buttonClick = new AudioClip();
 	}

@@ -31,8 +31,8 @@ public static partial class Scenes
 		}
 
 		WorldAudio audio = Add<WorldAudio>("AudioController");
-		audio.as_music = Audio(audio.gameObject);
-		audio.as_waterLoop = Audio(audio.gameObject);
+		audio.as_music = Music(audio.gameObject);
+		audio.as_waterLoop = Music(audio.gameObject);
 		audio.as_soundFX = Audio(audio.gameObject);
 
 		GameObject bird = Obj("RewardBird");
@@ -120,6 +120,7 @@ public static partial class Scenes
 		wm.EndOfGameHUDprefab = Prefab("EndOfGameHUD");
 		wm.EndOfGameHUDprefab.AddComponent<dfPanel>();
 		Control<dfLabel>("Text", wm.EndOfGameHUDprefab, "The Odds' world is restored!");
+		Control<dfButton>("endofworld", wm.EndOfGameHUDprefab, "Share").gameObject.AddComponent<FaceBookShareButton>().UseNameToID = true;
 
 		// The popups, each with PopUpChild reporting to the world popup manager.
 		WorldPopUpManager pm = Add<WorldPopUpManager>("PopUpManager");
