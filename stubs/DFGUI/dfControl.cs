@@ -55,7 +55,7 @@ public class dfControl : MonoBehaviour
 
 	public Vector2 Size { get { return size; } set { size = value; } }
 	public float Width { get { return size.x; } set { size = new Vector2(value, size.y); } }
-	public float Height { get { return size.y; } set { size = new Vector2(size.x, value); } }
+	public float Height { get { return size.y; } }
 
 	/// <summary>Offset from the parent's top left corner, y growing downward.</summary>
 	public Vector3 RelativePosition { get { return relativePosition; } set { relativePosition = value; } }

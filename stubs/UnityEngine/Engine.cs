@@ -269,7 +269,6 @@ namespace UnityEngine
 		{
 			invocations.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
 		}
-		internal static bool IsInvoking(MonoBehaviour owner, string method) { return invocations.Any(i => i.owner == (object)owner && i.method == method); }
 		static void RunInvokes()
 		{
 			foreach (Invocation i in invocations.ToList())
@@ -418,7 +417,7 @@ namespace UnityEngine
 			Suspend();
 			try { scenes[index].Value(); }
 			finally { Resume(); }
-			if (pendingOperation != null) { pendingOperation.isDone = true; pendingOperation.progress = 1f; pendingOperation = null; }
+			if (pendingOperation != null) { pendingOperation.isDone = true; pendingOperation = null; }
 			foreach (MonoBehaviour mb in behaviours.ToList())
 				if (mb.awoken && !mb.destroyed && mb.owner.activeInHierarchy) CallMethod(mb, "OnLevelWasLoaded", index, false);
 		}

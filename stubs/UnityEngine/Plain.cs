@@ -19,7 +19,6 @@ namespace UnityEngine
 		[SerializeField] Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		public Material(Shader shader) { this.shader = shader; }
 		public void SetColor(string property, Color value) { colors[property] = value; if (property == "_Color") color = value; }
-		public void SetFloat(string property, float value) { }
 	}
 
 	public class Sprite : Object { }
@@ -29,7 +28,6 @@ namespace UnityEngine
 		public bool enabled = true;
 		public Material material;
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 	}
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { }
@@ -45,7 +43,6 @@ namespace UnityEngine
 
 	public class Collider : Component
 	{
-		public bool enabled = true;
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 	}
 	public class BoxCollider : Collider
@@ -54,10 +51,7 @@ namespace UnityEngine
 		public Vector3 size = Vector3.one;
 	}
 
-	public class AudioClip : Object
-	{
-		public float length = 1f;
-	}
+	public class AudioClip : Object { }
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
@@ -78,10 +72,7 @@ namespace UnityEngine
 		public int maxParticles = 1000;
 		public bool loop;
 		public Color startColor = Color.white;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
-		public void Clear() { }
+		public void Play() { }
 	}
 
 	public class Animator : Behaviour
@@ -89,7 +80,6 @@ namespace UnityEngine
 		[SerializeField] Dictionary<string, object> parameters = new Dictionary<string, object>();
 		public void SetBool(string name, bool value) { parameters[name] = value; }
 		public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
-		public void SetFloat(string name, float value) { parameters[name] = value; }
 		public void SetTrigger(string name) { parameters[name] = true; }
 		public void ResetTrigger(string name) { parameters.Remove(name); }
 		public void Play(string state, int layer = -1, float normalizedTime = 0f) { parameters["state"] = state; }
@@ -126,14 +116,12 @@ namespace UnityEngine
 		public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(p), Vector3.forward); }
 	}
 
-	public class GUIStyle { }
 	/// <summary>IMGUI: draws nothing and no button is ever pressed.</summary>
 	public static class GUI
 	{
 		public static bool changed;
 		public static void Label(Rect position, string text) { }
 		public static void Label(Rect position, string text, string style) { }
-		public static void Label(Rect position, string text, GUIStyle style) { }
 		public static bool Button(Rect position, string text) { return false; }
 		public static int Toolbar(Rect position, int selected, string[] texts) { return selected; }
 	}
@@ -161,7 +149,6 @@ namespace UnityEngine
 	{
 		public AndroidJavaObject(string className, params object[] args) { }
 		public T Call<T>(string methodName, params object[] args) { return Empty<T>(); }
-		public void Call(string methodName, params object[] args) { }
 		public T Get<T>(string fieldName) { return Empty<T>(); }
 		public T GetStatic<T>(string fieldName) { return Empty<T>(); }
 		static T Empty<T>() { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("") : default(T); }

@@ -10,7 +10,6 @@ namespace UnityEngine
 {
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public enum KeyCode { None, Backspace, Tab, Return, Escape, Space, Menu, LeftShift, RightShift, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z }
 
@@ -20,17 +19,14 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get; internal set; }
 	}
 
 	public static class Time
 	{
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }
 		public static int frameCount { get; private set; }
@@ -40,21 +36,18 @@ namespace UnityEngine
 		internal static void Advance(float step)
 		{
 			frameCount++;
-			unscaledDeltaTime = step;
 			deltaTime = step * timeScale;
 			time += deltaTime;
 			unscaledTime += step;
 		}
 		internal static void LevelLoaded() { levelLoadTime = time; }
-		internal static void Reset() { deltaTime = unscaledDeltaTime = time = unscaledTime = levelLoadTime = 0; frameCount = 0; timeScale = 1f; }
+		internal static void Reset() { deltaTime = time = unscaledTime = levelLoadTime = 0; frameCount = 0; timeScale = 1f; }
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) { Engine.Log.WriteLine(message); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogError(object message) { Engine.Log.WriteLine("[Error] " + message); }
-		public static void LogException(Exception e) { Engine.LogException(e); }
 	}
 
 	public static class Application
@@ -62,7 +55,6 @@ namespace UnityEngine
 		public static string persistentDataPath { get { Directory.CreateDirectory(Engine.DataPath); return Engine.DataPath; } }
 		public static string loadedLevelName { get { return Engine.loadedLevelName; } }
 		public static int loadedLevel { get { return Engine.loadedLevel; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static NetworkReachability internetReachability { get { return Engine.Reachability; } }
 		public static void LoadLevel(string name) { LoadLevel(IndexOf(name)); }
 		public static void LoadLevel(int index) { Engine.LoadLevel(index, null); }
@@ -92,7 +84,7 @@ namespace UnityEngine
 	{
 		public static int width { get { return Engine.ScreenWidth; } }
 		public static int height { get { return Engine.ScreenHeight; } }
-		public static ScreenOrientation orientation { get { return Engine.Orientation; } set { Engine.Orientation = value; } }
+		public static ScreenOrientation orientation { get { return Engine.Orientation; } }
 	}
 
 	public static class SystemInfo
@@ -126,8 +118,6 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool GetKeyDown(string name) { return GetKeyDown(Parse(name)); }
-		public static bool GetKey(string name) { return GetKey(Parse(name)); }
 		public static bool GetKeyUp(string name) { return GetKeyUp(Parse(name)); }
 		static KeyCode Parse(string name) { return Enum.TryParse(name.Replace(" ", ""), true, out KeyCode k) ? k : KeyCode.None; }
 		public static int touchCount { get { return 0; } }
@@ -154,7 +144,7 @@ namespace UnityEngine
 						string[] p = line.Split('\t');
 						if (p.Length != 3) continue;
 						string key = Unescape(p[1]), text = Unescape(p[2]);
-						values[key] = p[0] == "i" ? int.Parse(text) : p[0] == "f" ? float.Parse(text, System.Globalization.CultureInfo.InvariantCulture) : (object)text;
+						values[key] = p[0] == "i" ? int.Parse(text) : (object)text;
 					}
 				return values;
 			}
@@ -179,15 +169,12 @@ namespace UnityEngine
 		{
 			dirty = false;
 			File.WriteAllLines(FilePath, Values.Select(kv =>
-				(kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t" + Escape(kv.Key) + "\t" +
-				Escape(kv.Value is float f ? f.ToString("R", System.Globalization.CultureInfo.InvariantCulture) : kv.Value.ToString())));
+				(kv.Value is int ? "i" : "s") + "\t" + Escape(kv.Key) + "\t" + Escape(kv.Value.ToString())));
 		}
 		static void Set(string key, object value) { Values[key] = value; dirty = true; }
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 		public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 	}
@@ -195,7 +182,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; internal set; }
-		public byte[] bytes { get; internal set; }
 	}
 
 	/// <summary>Resources.Load reads src/Resources: a text file gives a TextAsset; a path with no file a blank placeholder.</summary>
@@ -207,13 +193,12 @@ namespace UnityEngine
 			string dir = Path.GetDirectoryName(Path.Combine(Engine.ResourcesPath, path));
 			string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
 			if (file != null && (type == typeof(Object) || type == typeof(TextAsset)))
-				return new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(file), bytes = File.ReadAllBytes(file) };
+				return new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(file) };
 			if (type == typeof(TextAsset)) return null;
 			if (typeof(Texture).IsAssignableFrom(type)) return new Texture2D(1, 1) { name = Path.GetFileName(path) };
 			return Engine.Prefab(Path.GetFileName(path));
 		}
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
 	}
 
 	public static class Physics

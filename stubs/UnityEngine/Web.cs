@@ -14,7 +14,6 @@ namespace UnityEngine
 	{
 		internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 		public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-		public void AddField(string fieldName, int value) { AddField(fieldName, value.ToString()); }
 		public byte[] data { get { return Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value)))); } }
 	}
 
@@ -24,9 +23,7 @@ namespace UnityEngine
 		readonly System.Threading.Tasks.Task task;
 		Texture2D loadedTexture;
 
-		public string url { get; private set; }
 		public bool isDone { get; private set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
 		public string error { get; private set; }
 		public byte[] bytes { get; private set; }
 		public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
@@ -43,7 +40,6 @@ namespace UnityEngine
 		public WWW(string url) : this(url, (WWWForm)null) { }
 		public WWW(string url, WWWForm form)
 		{
-			this.url = url;
 			responseHeaders = new Dictionary<string, string>();
 			HttpRequestMessage request = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, Route(url));
 			if (form != null) request.Content = new ByteArrayContent(form.data) { Headers = { { "Content-Type", "application/x-www-form-urlencoded" } } };
@@ -98,6 +94,5 @@ namespace UnityEngine
 		public bool LoadImage(byte[] data) { this.data = data ?? new byte[0]; return true; }
 		public byte[] EncodeToPNG() { return data; }
 		public byte[] EncodeToJPG() { return data; }
-		public void Apply() { }
 	}
 }
