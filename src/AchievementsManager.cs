@@ -25,11 +25,11 @@ public class AchievementsManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Unlocks the named achievement the first time only; unknown names are ignored.
+	/// Unlocks the named achievement the first time only.
 	/// </summary>
 	public void ActivateAchievement(string name){
 		int id = System.Array.IndexOf(achievementNames, name);
-		if(id < 0 || PlayerPrefs.GetInt("Achievement_" + name, 0) == 1){
+		if(PlayerPrefs.GetInt("Achievement_" + name, 0) == 1){
 			return;
 		}
 		PlayerPrefs.SetInt("Achievement_" + name, 1);
