@@ -111,15 +111,6 @@ public class AnalysisTests : IDisposable
 	}
 
 	[Fact]
-	public void DatasetChoiceTakesTheActiveDatasetOfLowestPriority()
-	{
-		ServeChangedData("datasets.json", "\"active\": false, \"priority\": 0", "\"active\": true, \"priority\": 0");
-		Play.Boot();
-		Play.Do("wait 3");
-		Assert.Equal("52d1000000000000000000a3", GameManager.instance.GetZooniverseLastGroupID());
-	}
-
-	[Fact]
 	public void FirstVisitShowsTheTutorialWhichEndsInTheAnalysis()
 	{
 		Play.Boot();

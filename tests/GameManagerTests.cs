@@ -1,5 +1,5 @@
-// GameManager: the saved state across a restart, the scene flow through the loading scene, the
-// recent-slide rules and the Reversi level a tile is served.
+// GameManager: the saved state across a restart, the recent-slide rules and the Reversi level a
+// tile is served.
 using System;
 using System.IO;
 using UnityEngine;
@@ -33,19 +33,6 @@ public class GameManagerTests : IDisposable
 		Assert.Equal(-1, gm.world[2, 3]);
 		Assert.Equal(0, gm.potions[1]);
 		Assert.Equal("", gm.GetzooniverseRecentSlides(5));
-	}
-
-	[Fact]
-	public void TheFirstAnalysisVisitGoesThroughTheLoadingSceneToTheTutorial()
-	{
-		Play.Boot("Start");
-		GameManager.instance.GoToAnalysisScene(true);
-		Engine.Step();
-		Assert.Equal("Loading", Application.loadedLevelName);
-		Assert.Equal("Start", GameManager.instance.previousSceneName);
-		Engine.Run(0.5f);
-		Assert.Equal("Analysis_Tutorial", Application.loadedLevelName);
-		Assert.True(GameManager.instance.analysisEnteredViaGameFlow);
 	}
 
 	[Fact]

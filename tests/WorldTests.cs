@@ -256,6 +256,7 @@ public class WorldTests
 		Play.Do("click pfbTile7");
 		Press("PauseInterupt");
 		Play.Do("click pfbTile8");		// touches are blocked while paused
+		Assert.Equal(-1, gm.activeTile[0]);
 		Play.Do("wait 3.5");
 		Assert.Equal("World", Application.loadedLevelName);
 		Press("UNPauseInterupt");
