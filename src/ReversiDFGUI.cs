@@ -192,7 +192,7 @@ public class ReversiDFGUI : MonoBehaviour {
 			dfb_finishWorld.Show();
 		}
 		// a win can be shared: the post names the level
-		((FaceBookShareButton)dfb_finishShare.GetComponent("FaceBookShareButton")).setString(rg_gameplayController.GetLevelProgress().ToString());
+		dfb_finishShare.GetComponent<FaceBookShareButton>().setString(rg_gameplayController.GetLevelProgress().ToString());
 		dfb_finishShare.IsVisible = won;
 		dfp_finishPanel.Show();
 		StartCoroutine(rauc_audioController.PlayPanelSlideIn0p5());
