@@ -385,7 +385,7 @@ public class StartManager : MonoBehaviour {
 			// fade over it.
 			if(!dailyRewd){ // spins and fades the load screen only while the daily login screen isn't loaded.
 				sdfs.transform.Rotate(Vector3.forward,-45);
-				timer -= Time.deltaTime;
+				timer -= 0.05f;
 				if(timer <0){
 					// After the 0.8 second timer, opacity drops 0.1 per 0.05 second step, so the
 					// fade takes about half a second.

@@ -23,7 +23,6 @@ public class StartPanelBridge : MonoBehaviour {
 	/// panel swap.
 	/// </summary>
 	void LateUpdate(){
-		// toloadString is never cleared, so the same open repeats every frame after.
 		if(toloadString == "open_Accessibility") 	sm.open_Accessibility();
 		if(toloadString == "open_Achievements") 	sm.open_Achievements();
 		if(toloadString == "open_Credits") 			sm.open_Credits();
@@ -32,6 +31,7 @@ public class StartPanelBridge : MonoBehaviour {
 		if(toloadString == "open_Start") 			sm.open_Start();
 		if(toloadString == "open_SUTC") 			sm.open_SUTC();	
 		if(toloadString == "open_TermsAndConditions") 	sm.open_TermsAndConditions();	
+		toloadString = string.Empty;
 
 
 		
