@@ -598,6 +598,7 @@ public class WorldManager : MonoBehaviour {
         if (zoomOutFromTileAfterFailedReversiGame) {
 
             camMan.unPause(1.0f);
+            zoomOutFromTileAfterFailedReversiGame = false;
 
             // activeTile is kept while a scene change is pending, because GoToAnalysisScene needs
             // it.
@@ -1221,6 +1222,7 @@ public class WorldManager : MonoBehaviour {
         if (ShouldRunGoToAnalysisSceneTimer) {
             GoToAnalysisSceneTimer -= Time.deltaTime;
             if (GoToAnalysisSceneTimer < 0) {
+                ShouldRunGoToAnalysisSceneTimer = false;
 
                 // Special droplets that are still flying into the HUD when the scene changes are
                 // credited as whole potions. The total is capped at MAX_NUMBER_OF_POTIONS potions'

@@ -190,7 +190,7 @@ public class WorldPopUpManager : PopUpManager {
 		if(id=="TutorialA" || id == "TutorialPotionAwards"){
 			GameObject go = GameObject.Find(id);
 			if(go){
-				MainTutorialPopUPscript.playTweenWithName("SlideOut");
+				((PopUpChild)go.GetComponent("PopUpChild")).playTweenWithName("SlideOut");
 				}
 			}
 	}
@@ -396,8 +396,6 @@ public class WorldPopUpManager : PopUpManager {
 				
 				BlackOutPopUP = (GameObject)Instantiate(BlackOutPopUPprefab);
 				BlackOutPopUP.name = name;
-				// This replaces the tutorial script reference, so closePopUpWithID would then
-				// tween this popup instead.
 				MainTutorialPopUPscript = (PopUpChild)BlackOutPopUP.GetComponent("PopUpChild");
 				return true;
 				}

@@ -111,6 +111,7 @@ public class popupWordsManager : MonoBehaviour {
 			dfl.Opacity = 0;
 			
 			timer = 2;
+			alphaCont = 0;
 			scale =1;
 			Rot =0;
 			runningWord = true;

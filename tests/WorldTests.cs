@@ -252,7 +252,7 @@ public class WorldTests
 	[Fact]
 	public void PauseCancelsTheLevelAboutToStartAndHomeHelpAndEscapeLeave()
 	{
-		Enter();
+		Enter(g => { g.AddZooniverseRecentSlides("N-10221-z1", 4); g.potions[0] = 6; });
 		Play.Do("click pfbTile7");
 		Press("PauseInterupt");
 		Play.Do("click pfbTile8");		// touches are blocked while paused
@@ -260,6 +260,9 @@ public class WorldTests
 		Play.Do("wait 3.5");
 		Assert.Equal("World", Application.loadedLevelName);
 		Press("UNPauseInterupt");
+		Press("TapDroplets");		// a droplet collected after the cancelled level counts once
+		Play.Do("wait 2");
+		Assert.Equal(9, gm.potions[0]);
 		Press("homeButtonPressed");
 		WaitFor("Start");
 		Enter();
