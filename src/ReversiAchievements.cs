@@ -25,7 +25,8 @@ public class ReversiAchievements : MonoBehaviour {
 	/// </summary>
 	/// <param name="achievementName">The name of the achievement</param>
 	public void ActivateAchievement(string achievementName) {
-		// This needs the manager found in Start to be present.
-		achievementManager.ActivateAchievement(achievementName);
+		// Nothing is recorded when Start found no manager.
+		if(achievementManager)
+			achievementManager.ActivateAchievement(achievementName);
 	}
 }

@@ -280,8 +280,8 @@ public class ReversiAnimation : MonoBehaviour {
 							} else {
 								StartCoroutine(LoseGemAnimation(pos));
 							}
-							// Each gem gets the running count as its index; WinGemAnimation hands
-							// the turn over only from index 0.
+							// Each gem is counted here; the last gem animation to end hands the
+							// turn over.
 							i_gemsActive ++;
 						} //end if objective mode
 					} // end if special
@@ -535,7 +535,7 @@ public class ReversiAnimation : MonoBehaviour {
 		Destroy(theGem.gameObject);
 		
 		//reset values if last gem
-		if(index == 0) {
+		if(--i_gemsActive == 0) {
 			b_moveAnimationInProgress = false;
 			b_animationCancelled = false;
 			
@@ -606,6 +606,10 @@ public class ReversiAnimation : MonoBehaviour {
 		//destroy gem when gone
 		Destroy(theGem.gameObject);
 		
+		//only the last gem to end hands the turn over
+		if(--i_gemsActive > 0)
+			yield break;
+		
 		//reset variables
 		b_moveAnimationInProgress = false;
 		b_animationCancelled = false;
@@ -615,7 +619,6 @@ public class ReversiAnimation : MonoBehaviour {
 		
 		//swap turns, check for valid moves
 		rg_gameplayController.SwapTurn();
-		// An AI gem capture ends the turn here; with several gems, each one calls this.
 		rg_gameplayController.CheckForMoves();
 	}//end LoseGemAnimation
 	

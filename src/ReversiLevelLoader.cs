@@ -57,6 +57,8 @@ public class ReversiLevelLoader : MonoBehaviour
 			// Path is the folder name plus the numeric ID, e.g. ID 3 gives "Levels Linear
 			// 1/reversilevel3".
 			levelData = (TextAsset) Resources.Load("Levels Linear 1/reversilevel" + levelID, typeof(TextAsset));
+			if(levelData == null)
+				return false;
 			
 			// Open file.
 			StringReader levelFile = new StringReader(levelData.text);
@@ -76,6 +78,7 @@ public class ReversiLevelLoader : MonoBehaviour
 				i_objectiveTarget = System.Int32.Parse(levelString.Remove(0, 2));
 
 				// Check for key collect mode, if so create key position vector List.
+				vL_keyPositions = null;
 				if(c_objectiveMode == '3' || c_objectiveMode == '4')
 				{
 					// The key list is only created for modes '3' and '4'; in any other mode a key
@@ -92,13 +95,15 @@ public class ReversiLevelLoader : MonoBehaviour
 					// Read next available line in file.
 					levelString = levelFile.ReadLine();
 
-					// Assign board character read to loaded string.
+					// Assign board character read to loaded string; a missing row fails the load.
 					if(levelString != null)
 					{
-						// A missing row leaves the previous level's text in this slot, but the
-						// ToCharArray call below still needs the line.
 						s_loadedLevelString[i] = levelString;
                     }
+					else
+					{
+						return false;
+					}
 
 					// Convert string to character array for parsing.
 					char[] rowCharacters = levelString.ToCharArray();
@@ -124,8 +129,7 @@ public class ReversiLevelLoader : MonoBehaviour
 
 				// AI Parameters
 				int levelDepth = 1, difficulty = 1;
-				// These defaults apply when the AI block is absent, and in that case
-				// SetAIParameters is never called.
+				// These defaults apply when the AI block is absent.
 				int terminalDifficulty = 1, force = 1;
 				int sizingTargetOne = 2, sizingTargetTwo = 50;
 
@@ -162,9 +166,9 @@ public class ReversiLevelLoader : MonoBehaviour
 					
 					// Sizing Target Two
 					sizingTargetTwo = System.Int32.Parse(levelString);
-
-                    rai_AIController.SetAIParameters(levelDepth, difficulty, terminalDifficulty, force, sizingTargetOne, sizingTargetTwo);
 				}
+
+                rai_AIController.SetAIParameters(levelDepth, difficulty, terminalDifficulty, force, sizingTargetOne, sizingTargetTwo);
 			}
 
             // File reading  sucessful, levels loaded and parsed; return true.

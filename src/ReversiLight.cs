@@ -28,6 +28,7 @@ public class ReversiLight : MonoBehaviour
 	
 	public void StartFade()
 	{
+		StopCoroutine("BrightenLight");
 		StartCoroutine("FadeLight");
 	}
 	
@@ -48,6 +49,7 @@ public class ReversiLight : MonoBehaviour
 	
 	public void StartBrighten()
 	{
+		StopCoroutine("FadeLight");
 		StartCoroutine("BrightenLight");
 	}
 	

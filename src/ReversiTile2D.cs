@@ -185,11 +185,7 @@ public class ReversiTile2D : MonoBehaviour
 		f_timeElapsed = 0.0f;
 
 		// Randomise the next animation time
-		System.Random random = new System.Random();
-
-		// NextDouble is in [0,1), so the next idle fires between 2 and 17 seconds after reset,
-		// e.g. 0.4 gives 8 seconds.
-		f_targetTime = ((float)random.NextDouble() * (15f)) + 2f;
+		f_targetTime = UnityEngine.Random.Range(2f, 17f);
 	}
 
 	/* OBJECT-SPECIFIC COLLIDERS */
@@ -449,9 +445,8 @@ public class ReversiTile2D : MonoBehaviour
 		// Non-special
 		else
 		{
-			// Only the gem flag is cleared here; the flag bool stays set once a special tile is no
-			// longer special.
 			an_characterSprite.SetBool("b_blankHasGem", false);
+			an_characterSprite.SetBool("b_blankHasFlag", false);
 		}
 
 		// Tile Selectable State, used upon gameplay revert
@@ -695,8 +690,8 @@ public class ReversiTile2D : MonoBehaviour
 			return;
 		}
 
-		// Fade the background
-		Color originalColour = renderer.material.color;
+		// Fade the background from its bright colour
+		Color originalColour = col_currentBrightColour;
 
 		renderer.material.color = new Color(originalColour.r * intensity, originalColour.g * intensity, originalColour.b * intensity);
 	}
