@@ -103,9 +103,6 @@ public class FBManager : MonoBehaviour
 
 		if(isFacebookInstalled){
 			Debug.Log(">>>>>>>>>>>>>>>>>>>>>>facebookappISinstalledonthisdevice");
-			// This comma-joined string is also compared whole against single permission names in
-			// gotThePermissions, so with the app installed no row matches it and the logout branch
-			// is not reached.
 			permissionNeededtoPost = "email,user_friends,publish_actions";
 		}else{
 			Debug.Log(">>>>>>>>>>>>>>>>>>>>>>>facebookappis NOT installedonthisdevice");
@@ -114,11 +111,12 @@ public class FBManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Walks every installed package over the Java bridge, so it costs one JNI call per package; it
-	/// works only on Android with a live Unity activity.
+	/// Walks every installed package over the Java bridge, so it costs one JNI call per package; off
+	/// an Android device it reports the app as not installed.
 	/// </summary>
 	bool CheckForApp(string appID)
 	{
+#if UNITY_ANDROID && !UNITY_EDITOR
 		AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject ca = up.GetStatic<AndroidJavaObject>("currentActivity");
 		AndroidJavaObject packageManager = ca.Call<AndroidJavaObject>("getPackageManager");
@@ -134,6 +132,7 @@ public class FBManager : MonoBehaviour
 			}
 
 		}
+#endif
 		return false;
 	}
 
@@ -222,14 +221,14 @@ public class FBManager : MonoBehaviour
 	// Check permissions and logout if not set properly
 	void gotThePermissions(FBResult result)
 	{
-		// Assumes a well-formed reply with a "data" list whose rows carry "permission" and
-		// "status"; an error reply with no "data" throws here.
+		// Expects a "data" list whose rows carry "permission" and "status"; an error reply with no
+		// "data" has no rows.
 		var dict = Facebook.MiniJSON.Json.Deserialize(result.Text) as Dictionary<string, object>;
 		
 		bool callToLogout = false;
 
 		//-  Convert the result to a dictionary "/me/permissions" 
-		var dictionary = dict["data"] as List<object>;
+		var dictionary = (dict != null && dict.ContainsKey("data") ? dict["data"] as List<object> : null) ?? new List<object>();
 		foreach(IDictionary current in dictionary)
 		{
 			//- For each index in that dictionary
@@ -239,9 +238,9 @@ public class FBManager : MonoBehaviour
 			string thisPermission = (string)row["permission"];
 			string status = (string)row["status"];
 			
-			// Only a row whose name equals the whole requested permission string and whose status
-			// is not "granted" forces a logout; a missing row does not.
-			if(thisPermission == permissionNeededtoPost && status != "granted")
+			// Only a publish_actions row whose status is not "granted" forces a logout; a missing row
+			// does not.
+			if(thisPermission == "publish_actions" && status != "granted")
 			{
 				callToLogout = true;
 			}
@@ -548,7 +547,7 @@ public class FBManager : MonoBehaviour
 	
 	public void sendEndofWorldToWall(string s, int id)
 	{
-		StartCoroutine(SendPostWithMagic(shareWorldWin_Link,shareWorldWin_ChunkLink, shareWorldWin_ImageLink[id], shareWorldWin_PostHeader, fbname + shareWorldWin_PostText[0] + shareWorldWin_PostText[1]));
+		StartCoroutine(SendPostWithMagic(shareWorldWin_Link,shareWorldWin_ChunkLink, shareWorldWin_ImageLink[id], shareWorldWin_PostHeader, fbname + shareWorldWin_PostText[0] + s + shareWorldWin_PostText[1]));
 	
 	}
 

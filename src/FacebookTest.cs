@@ -45,13 +45,12 @@ public class FacebookTest : MonoBehaviour
 	
 	void OnPostToWallSuccessEvent()
 	{
-		// Both wall post handlers record login-fail text.
-		m_LastMessage = "OnLoginFailEvent";
+		m_LastMessage = "OnPostToWallSuccessEvent";
 	}
 	
 	void OnPostToWallFailEvent(string Error)
 	{
-		m_LastMessage = "OnLoginFailEvent " + Error;
+		m_LastMessage = "OnPostToWallFailEvent " + Error;
 	}
 
 	string m_LastMessage;

@@ -250,6 +250,16 @@ public class WorldTests
 	}
 
 	[Fact]
+	public void TheWorldSharePostsTheWorldNameItIsGiven()
+	{
+		FB.Posts.Clear();
+		Play.Boot();
+		Play.Find<FBManager>("FBManager").sendEndofWorldToWall("Two", 0);
+		Engine.Step();
+		Assert.StartsWith("I just completed the World Two in", Assert.Single(FB.Posts).LinkDescription);
+	}
+
+	[Fact]
 	public void PauseCancelsTheLevelAboutToStartAndHomeHelpAndEscapeLeave()
 	{
 		Enter();
