@@ -116,7 +116,7 @@ public class FBManager : MonoBehaviour
 	/// </summary>
 	bool CheckForApp(string appID)
 	{
-#if UNITY_ANDROID && !UNITY_EDITOR
+		if(Application.platform != RuntimePlatform.Android) return false;
 		AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject ca = up.GetStatic<AndroidJavaObject>("currentActivity");
 		AndroidJavaObject packageManager = ca.Call<AndroidJavaObject>("getPackageManager");
@@ -132,7 +132,6 @@ public class FBManager : MonoBehaviour
 			}
 
 		}
-#endif
 		return false;
 	}
 

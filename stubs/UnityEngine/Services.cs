@@ -9,6 +9,7 @@ using System.Linq;
 namespace UnityEngine
 {
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum RuntimePlatform { Android }
 	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public enum KeyCode { None, Backspace, Tab, Return, Escape, Space, Menu, LeftShift, RightShift, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z }
@@ -56,6 +57,7 @@ namespace UnityEngine
 		public static string loadedLevelName { get { return Engine.loadedLevelName; } }
 		public static int loadedLevel { get { return Engine.loadedLevel; } }
 		public static NetworkReachability internetReachability { get { return Engine.Reachability; } }
+		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static void LoadLevel(string name) { LoadLevel(IndexOf(name)); }
 		public static void LoadLevel(int index) { Engine.LoadLevel(index, null); }
 		public static AsyncOperation LoadLevelAsync(string name) { return LoadLevelAsync(IndexOf(name)); }
