@@ -758,7 +758,7 @@ public class AnalysisUI : MonoBehaviour
 	{
 		Debug.Log("[Analysis] Go back one screen.");
 		if (panelHelp.IsVisible) {
-			panelHelp.Hide();
+			CloseHelp();
 		} else {
 			// Clamped so going back from the first question stays on it.
 			currentQuestionIndex = Mathf.Max(0, currentQuestionIndex - 1);

@@ -881,9 +881,6 @@ public class ZooManager : MonoBehaviour
                         break;
                     }
 
-                    ChunkGroupDef groupDef = ChunkGroupDef.FromJson(M[i]);
-                    chunkGroupDefs.Add(groupDef);
-
                     string awsGrpId = M [i]["id"].Value;
                     string awsGrpUrl = M [i]["config_url"].Value;
                     string awsActive = M [i]["active"].Value;
@@ -891,6 +888,8 @@ public class ZooManager : MonoBehaviour
                     {
                         continue;
                     }
+                    ChunkGroupDef groupDef = ChunkGroupDef.FromJson(M[i]);
+                    chunkGroupDefs.Add(groupDef);
                     string awsPriorityTmp = M [i]["priority"].Value;
                     int awsPriority = System.Convert.ToInt32 (awsPriorityTmp);
                     aws_group_name [aws_array_count] = awsName;
@@ -925,10 +924,17 @@ public class ZooManager : MonoBehaviour
                         }
                     }
 
+                    if (highest_valid_priority_index_found < 0)
+                    {
+                        Log("No datasets found.", ZooManagerLogType.Warning);
+                        SetWebRequestFinished ("No datasets found.");
+                        yield break;
+                    }
+
                     ChunkGroupDef priorityGroupChunkDef = chunkGroupDefs[highest_valid_priority_index_found] as ChunkGroupDef;
                     ZooniverseGroupDef priorityGroupZooniverseDef = GetZooniverseGroupByName(priorityGroupChunkDef.name, zooniverseGroupDefs);
 
-                    if (aws_group_id [highest_valid_priority_index_found] == currentGroupID)
+                    if (aws_group_id [highest_valid_priority_index_found] == currentGroupID && GameManager.instance.awsSupportContentDownloadedForCurrentDataset)
                     {
                         Log("Using same dataset: " + aws_group_name [highest_valid_priority_index_found], ZooManagerLogType.Generic);
                         lastSelectedDatasetName = aws_group_name[highest_valid_priority_index_found];
@@ -984,6 +990,7 @@ public class ZooManager : MonoBehaviour
                                     } else {
                                         Log("AWS question image [" + i + "] error: " + wwwQ_Image.error, ZooManagerLogType.Error);
                                         SetWebRequestFinished ("AWS question image error");
+                                        awsSupportContentDownloadInProgress = false;
                                         yield break;
                                     }
                                 }
@@ -1003,6 +1010,7 @@ public class ZooManager : MonoBehaviour
                                     } else {
                                         Log("AWS help image [" + i + "] error: " + wwwH_Image.error, ZooManagerLogType.Error);
                                         SetWebRequestFinished ("AWS help image error");
+                                        awsSupportContentDownloadInProgress = false;
                                         yield break;
                                     }
                                 }
@@ -1040,6 +1048,7 @@ public class ZooManager : MonoBehaviour
                             Log("Get AWS config error: " + wwwAWSConfig.error, ZooManagerLogType.Error);
                             awsSupportContentDownloadInProgress = false;
                             SetWebRequestFinished ("AWS config error");
+                            yield break;
                         }
 
                         GameManager.instance.awsSupportContentDownloadedForCurrentDataset = true;
@@ -1402,7 +1411,11 @@ public class ZooManager : MonoBehaviour
         } else {
             Log("PostClassification error: " + www.error, ZooManagerLogType.Error);
             string archive = image_id + "-" + workflow_id + "-" + a1 + "-" + a2 + "-" + a3 + "-" + a4 + "-" + a5;
-            GameManager.instance.AddToZooOffLineBuffer (archive);
+            // A queued entry that fails again stays at the head of the queue.
+            if (!offline || !GameManager.instance.GetZooOffLineBuffer().StartsWith(archive + ","))
+            {
+                GameManager.instance.AddToZooOffLineBuffer (archive);
+            }
         }
     }
 
@@ -1529,7 +1542,7 @@ public class ZooManager : MonoBehaviour
             
             tPoint++;
             tryCountDown--;
-        } while ((tryCountDown > 0) && (tPoint < 25));
+        } while ((tryCountDown > 0) && (tPoint < 25) && !foundOneWorthChecking);
 
         if (foundOneWorthChecking)
         {

@@ -110,6 +110,22 @@ public class AnalysisTests : IDisposable
 		Assert.NotEqual("", GameManager.instance.GetZooniverseAPIKey());
 	}
 
+	[Theory]
+	[InlineData("stain_a/stain_a.json", null, null)]
+	[InlineData("stain_a/images/help_cancer.png", null, null)]
+	[InlineData("groups.json", "52d1000000000000000000a1", "52d1000000000000000000a9")]	// no active dataset has an active group
+	public void DatasetSupportThatFailsIsFetchedAgainOnceTheServerServesIt(string file, string from, string to)
+	{
+		ServeChangedData(file, from, to);
+		Play.Boot();
+		Play.Do("wait 6");
+		server.Stop();
+		StartServer(null);
+		Play.Do("wait 10");
+		Assert.True(ZooManager.instance.IsJSONGood() && GameManager.instance.awsSupportContentDownloadedForCurrentDataset);
+		Assert.True(ZooManager.instance.HasCleanBufferSlotForAnalysis());
+	}
+
 	[Fact]
 	public void FirstVisitShowsTheTutorialWhichEndsInTheAnalysis()
 	{
@@ -136,8 +152,9 @@ public class AnalysisTests : IDisposable
 		Assert.Equal("Is there any tissue in this sample?", UI.lblQuestionText.Text);
 		Assert.True(UI.panel2Buckets.IsVisible);
 		Assert.Equal("No", UI.panel2BucketButtons[1].Text);
-		Answer(1);
-		Assert.True(UI.panel4Buckets.IsVisible);
+		Play.Do("press AnalysisUI RecordAnswer 1");
+		Play.Do("press AnalysisUI GoBackOneScreen");	// closes the help opened over the next question
+		Assert.True(UI.panel4Buckets.IsVisible && UI.panelMain.IsVisible && UI.dfs_woodenBackground.IsVisible);
 		Play.Do("press AnalysisUI ShowZoomedSlide");
 		Assert.True(UI.panelZoomSlide.IsVisible && !UI.panelMain.IsVisible);
 		Play.Do("press AnalysisUI HideZoomedSlide");
@@ -217,9 +234,14 @@ public class AnalysisTests : IDisposable
 		Assert.Equal(before, server.Classifications.Count);
 		Assert.StartsWith(Subject1 + "-52d3000000000000000000c1-1-3-1-1-0,", GameManager.instance.GetZooOffLineBuffer());
 
-		// The queue is sent once the slide cache is full again.
+		// The queue is sent once the slide cache is full again; a send that fails keeps the one entry.
 		Engine.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		Play.Do("wait 240");
+		for (int i = 0; i < 600 && ZooManager.instance.GetFirstDirtyBufferSlotForNewImage() >= 0; i++) Play.Do("wait 0.5");
+		server.Stop();
+		Play.Do("wait 5");
+		Assert.Single(GameManager.instance.GetZooOffLineBuffer().Split(',', StringSplitOptions.RemoveEmptyEntries));
+		StartServer(null);
+		Play.Do("wait 5");
 		Assert.Equal(before + 1, server.Classifications.Count);
 		JsonAssert(server.Classifications.Last(), Subject1, "1", "3", "1", "1", "0");
 		Assert.DoesNotContain(Subject1, GameManager.instance.GetZooOffLineBuffer());
