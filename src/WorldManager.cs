@@ -247,10 +247,9 @@ public class WorldManager : MonoBehaviour {
 
         gameManager.SlideRefID = 0;
 
-        // A reset was requested earlier, so a TestForEndOfGame component is added; the local
-        // variable holding it is not used.
+        // A reset was requested earlier, so a TestForEndOfGame component is added.
         if (gameManager.askedToResetGame == 1) {
-            TestForEndOfGame p = (TestForEndOfGame)gameObject.AddComponent("TestForEndOfGame");
+            gameObject.AddComponent("TestForEndOfGame");
         }
 
         if (gameManager.AwardScreenForcompletingAndReseting) {
@@ -265,7 +264,7 @@ public class WorldManager : MonoBehaviour {
         findSlideSuccessesAndPopulateDroplets();
         Debug.Log("WORLD===worldTutorialStage" + gameManager.worldTutorialStage);
 
-        GameObject tempBalloon = (GameObject)GameObject.Instantiate(HotAirBalloon);
+        GameObject.Instantiate(HotAirBalloon);
 
         triggerWorldPopupWithThisIDFromStart();
         RefreshDroplets();
@@ -437,10 +436,8 @@ public class WorldManager : MonoBehaviour {
         var dressGO = GameObject.Find(dressing);
         if (!!dressGO) {
             var anims = dressGO.GetComponentsInChildren<Animator>();
-            int count = 0;
             foreach (Animator anim in anims) {
                 if (!!anim) {
-                    count++;
 					if (isNew) {
 						anim.Play("Hidden", -1, 0f);
 						anim.SetTrigger("Appear");
@@ -471,7 +468,6 @@ public class WorldManager : MonoBehaviour {
     /// </summary>
     void InstantiateStartTile(int col, int row) {
 
-        int tileShape = row * 5 + col;
         string tileName = "pfbTile" + (row * 5 + col);
 
         GameObject tileObject = GameObject.Find(tileName + "a");
@@ -991,7 +987,6 @@ public class WorldManager : MonoBehaviour {
     }
 
 	void closeTileFloatingPanel(GameObject go) {
-		Tile tile = (Tile)go.GetComponent("Tile");
 
 		if (!!FloatingLevelTilePopup) {
 			TilePanelDFforge tpdfg = (TilePanelDFforge)FloatingLevelTilePopup.GetComponent("TilePanelDFforge");
@@ -1324,7 +1319,6 @@ public class WorldManager : MonoBehaviour {
     void checkandGenerateSingleBalloonsinWorld() {
         if (updatedBalloons) {
             updatedBalloons = false;
-            int YOFFSET = 100;
             for (int i = 0; i < 5; i++) {
                 for (int j = 0; j < 5; j++) {
 
@@ -1333,7 +1327,6 @@ public class WorldManager : MonoBehaviour {
 
                         GameObject tileToAttach = GameObject.Find("pfbTile" + (j * 5 + i));
 
-                        int thenumber = gameManager.balloons[i, j];
 
                         bool isNegative = false;
                         if (gameManager.balloons[i, j] < gameManager.balloonsBad[i, j])
@@ -1394,7 +1387,6 @@ public class WorldManager : MonoBehaviour {
     /// when the tile has no balloons at all.
     /// </summary>
     bool popBalloon(int col, int row) {
-        int YOFFSET = 100;
         if (gameManager.balloons[col, row] > 0 || gameManager.balloonsBad[col, row] > 0) {
             bool match3balloon = false;
             GameObject tileToAttach = GameObject.Find("pfbTile" + (row * 5 + col));
@@ -1631,7 +1623,6 @@ public class WorldManager : MonoBehaviour {
     public void RefreshDroplets() {
         if(hud.IsVisible) { 
         GameObject tempReward = GameObject.Find("DropletReward");
-        GameObject tempReward_isAnimating = GameObject.Find("sandRotation99");
 
         DropletRewardOnline.Opacity = 0.0f;
         DropletRewardOffline.Opacity = 0.0f;
@@ -2221,7 +2212,6 @@ public class WorldManager : MonoBehaviour {
 		Debug.Log(n + "popupEnded With options" + b);
 		camMan.blockTouches = false;
 
-		string ss = n;
 		// Both reset confirmations open the BlackOut popup, and its custom trigger resets the
 		// world.
 		if (n == "ResetPopUp" && b) {// confirmation popup
