@@ -480,8 +480,8 @@ public class WorldManager : MonoBehaviour {
         
         GameObject.DestroyImmediate(tileObject);
 
-        char tileLetter1 = (char)('A');
-        char tileLetter2 = (char)('a');
+        char tileLetter1 = 'A';
+        char tileLetter2 = 'a';
         string path = "Upgrade" + tileLetter1 + "/" + tileName + tileLetter2; 
 		tileObject = (GameObject)GameObject.Instantiate(Resources.Load(path));
 
@@ -1287,12 +1287,11 @@ public class WorldManager : MonoBehaviour {
                 for (int k = 0; k < canidateList.Length; k++) {
 
                     string candidate = canidateList[k].Replace(" ", string.Empty);
-                    string candidateString = candidate.ToString();
 
-                    if (candidateString.StartsWith("N")) {
+                    if (candidate.StartsWith("N")) {
                         alreadyGot += 1;
                     }
-                    if (candidateString.StartsWith("B")) {
+                    if (candidate.StartsWith("B")) {
                         alreadyGotBad += 1;
                     }
                 }
@@ -1347,10 +1346,8 @@ public class WorldManager : MonoBehaviour {
 									tempBalloon.transform.localScale = new Vector3(ballScale, ballScale, ballScale);
 									tempBalloon.name = "good_balloon_" + (j * 5 + i) + "_number";
 									BoxCollider bc = (BoxCollider)tempBalloon.AddComponent("BoxCollider");
-									var v3 = new Vector3(-30, -30, 20);
-									tempBalloon.transform.localPosition = realcoll.center + v3;
-									var a = new Vector3(4, 42.7f, 4);
-									bc.size = a;
+									tempBalloon.transform.localPosition = realcoll.center + new Vector3(-30, -30, 20);
+									bc.size = new Vector3(4, 42.7f, 4);
 									tempBalloon.layer = tileToAttach.layer;
 								}
 								if (isNegative && gameManager.balloonsBad[i, j] > 0) {
@@ -1359,10 +1356,8 @@ public class WorldManager : MonoBehaviour {
 									tempBalloonBad.transform.localScale = new Vector3(ballScale, ballScale, ballScale);
 									tempBalloonBad.name = "bad_balloon_" + (j * 5 + i) + "_number";
 									BoxCollider bcc = (BoxCollider)tempBalloonBad.AddComponent("BoxCollider");
-									var v3a = new Vector3(-30, -30, 20);
-									tempBalloonBad.transform.localPosition = realcoll.center + v3a;
-									var ab = new Vector3(4, 42.7f, 4);
-									bcc.size = ab;
+									tempBalloonBad.transform.localPosition = realcoll.center + new Vector3(-30, -30, 20);
+									bcc.size = new Vector3(4, 42.7f, 4);
 									tempBalloonBad.layer = tileToAttach.layer;
 								}
                             }
@@ -1510,12 +1505,11 @@ public class WorldManager : MonoBehaviour {
                     int alreadyGot = 0;
                     int alreadyGotBad = 0;
                     string candidate = canidateList[k].Replace(" ", string.Empty);
-                    string candidateString = candidate.ToString();
 
-                    if (candidateString.StartsWith("N")) {
+                    if (candidate.StartsWith("N")) {
                         alreadyGot += 1;
                     }
-                    if (candidateString.StartsWith("B")) {
+                    if (candidate.StartsWith("B")) {
                         alreadyGotBad += 1;
                     }
 
@@ -1823,8 +1817,7 @@ public class WorldManager : MonoBehaviour {
             float fDropletCal = (dd - (float)levels) * 10 / dropletThreshold;
             int dropletCal = (int)Mathf.Floor(fDropletCal);
             Debug.Log(levels + "====" + dd + "====" + dropletCal + "====fDropletCal" + fDropletCal);
-            int[] returnA = new int[] { levels, dropletCal };
-            return returnA;
+            return new int[] { levels, dropletCal };
         }
         else
             return new int[2];
