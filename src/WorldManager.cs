@@ -1513,10 +1513,10 @@ public class WorldManager : MonoBehaviour {
                         alreadyGotBad += 1;
                     }
 
-                    int row1 = i;
+                    int dropletType = i;
 
                     if (i == 4) {
-                        row1 = 0;
+                        dropletType = 0;
                     }
 
                     if (i == 0) {// if row==0 select withing available reversi options
@@ -1531,12 +1531,12 @@ public class WorldManager : MonoBehaviour {
                             numbers.Add(3);
                         
                         int numberOfRandomOptions = numbers.Count;
-                        row1 = numbers[UnityEngine.Random.Range(0, numberOfRandomOptions)];
+                        dropletType = numbers[UnityEngine.Random.Range(0, numberOfRandomOptions)];
                         Debug.Log(numbers+"======"+ numberOfRandomOptions);
                     }
 
-                    gameManager.droplets[row1] += alreadyGot;
-                    gameManager.dropletsBad[row1] += alreadyGotBad;
+                    gameManager.droplets[dropletType] += alreadyGot;
+                    gameManager.dropletsBad[dropletType] += alreadyGotBad;
                 }
             }
         }
