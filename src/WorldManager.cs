@@ -258,7 +258,7 @@ public class WorldManager : MonoBehaviour {
         }
 
 		comboanimation.init();
-		bool Worldcomplete = comboanimation.allTilesAreComplete(6);
+		bool Worldcomplete = comboanimation.allTilesAreComplete(gameManager.MAX_WORLDCOLOURID);
 		if (Worldcomplete) hud.IsVisible = false;
        
         findSlideSuccessesAndPopulateDroplets();
@@ -1200,7 +1200,7 @@ public class WorldManager : MonoBehaviour {
 			}
 
 			highlightWorldTilesSeq++;
-			yield return new WaitForSeconds(0.2f);
+			yield return new WaitForSeconds(iterationtime);
 		}
 	}
 
