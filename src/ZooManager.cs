@@ -276,20 +276,20 @@ public class ZooManager : MonoBehaviour
 
         // Populate buffer - status of slides
         arrayOfIDs = statusString.Split (',');
-        string buff = "0";
+        string buff = SLIDE_BUFFER_ITEM_STATE_EMPTY;
         for (i = 0; i < SLIDE_BUFFER_SIZE; i++)
         {
             if (arrayOfIDs.Length > i)
             {
                 buff = arrayOfIDs [i];
                 if (buff.Length < 1) {
-                    buff = "0";
+                    buff = SLIDE_BUFFER_ITEM_STATE_EMPTY;
                 }
                 slideStatus [i] = buff;
             }
             else
             {
-                slideStatus [i] = "0";
+                slideStatus [i] = SLIDE_BUFFER_ITEM_STATE_EMPTY;
             }
         }
 
@@ -760,7 +760,7 @@ public class ZooManager : MonoBehaviour
 
         for (int s = 0; s < SLIDE_BUFFER_SIZE; s++)
         {
-            slideStatus[s] = "0";
+            slideStatus[s] = SLIDE_BUFFER_ITEM_STATE_EMPTY;
         }
 
         for (int iter = 0; iter < 25; iter++)
@@ -1200,7 +1200,7 @@ public class ZooManager : MonoBehaviour
             slideID [bufferIndex] = id;
             slideWorkflowID [bufferIndex] = workflowID;
             slideZooniverseID [bufferIndex] = zooniverseID;
-            slideStatus [bufferIndex] = "1";
+            slideStatus [bufferIndex] = SLIDE_BUFFER_ITEM_STATE_READY;
 
             SaveBufferState ();
 
