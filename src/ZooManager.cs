@@ -365,7 +365,6 @@ public class ZooManager : MonoBehaviour
 	{
 		SimpleJSON.JSONNode node = SimpleJSON.JSON.Parse (text);
         projectCompleted = node["projectCompleted"].AsBool;
-        string forceShowAnalysisPanel = node["analysisForceShowPanel"].Value;
 
         int firstAdCacheTimeSeconds = node["firstAdCacheTimeSeconds"].AsInt;
         int firstAdDisplayTimeSeconds = node["firstAdDisplayTimeSeconds"].AsInt;
@@ -1673,8 +1672,7 @@ public class ZooManager : MonoBehaviour
         
     public string GetControlSlideAnswersPrefsString()
     {
-        string result = string.Join(",", controlSlideAnswers);
-        return result;
+        return string.Join(",", controlSlideAnswers);
     }
 
     public bool DoControlSlideAnswersExist()
