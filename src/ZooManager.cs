@@ -1494,7 +1494,7 @@ public class ZooManager : MonoBehaviour
         string[] arrayOfSlides = new string[MAX_RECENT_SLIDES_TO_REMEMBER];
         int tryCountDown = 25;
         bool foundOneWorthChecking = false;
-        string j;
+        string slideEntry;
         
         int tPoint = 0;
 
@@ -1524,13 +1524,13 @@ public class ZooManager : MonoBehaviour
 
                 for (int iteratorIndex = 0, length = arrayOfSlides.Length; iteratorIndex < length;  iteratorIndex++)
                 {
-                    j = arrayOfSlides[iteratorIndex];
-                    if (String.IsNullOrEmpty(j))
+                    slideEntry = arrayOfSlides[iteratorIndex];
+                    if (String.IsNullOrEmpty(slideEntry))
                     {
                         break; // No more slides available in this slot.
                     }
 
-                    bool shouldRetryReward = CheckRecentsSlotForRewardRequirement(iteratorIndex, tPoint, j);
+                    bool shouldRetryReward = CheckRecentsSlotForRewardRequirement(iteratorIndex, tPoint, slideEntry);
                     if (shouldRetryReward)
                     {
                         foundOneWorthChecking = true;
@@ -1553,15 +1553,15 @@ public class ZooManager : MonoBehaviour
         }
     }
 
-    private bool CheckRecentsSlotForRewardRequirement(int iteratorIndex, int bufferIndex, string slideId)
+    private bool CheckRecentsSlotForRewardRequirement(int iteratorIndex, int tileIndex, string slideEntry)
     {        
-        string zId = slideId.Substring(8);
-        string ans = slideId.Substring(2, 5);
+        string zId = slideEntry.Substring(8);
+        string ans = slideEntry.Substring(2, 5);
 
-        if (ShouldRecentSlideEntryReceiveHistogramCheck(slideId))
+        if (ShouldRecentSlideEntryReceiveHistogramCheck(slideEntry))
         {
-            UnityEngine.Debug.Log("[Rewards][RunRewardChecks] Slide (" + bufferIndex + ", " + iteratorIndex + ") should receive histogram check: " + slideId);
-            StartCoroutine(GetHistogram(ans, zId, bufferIndex));
+            UnityEngine.Debug.Log("[Rewards][RunRewardChecks] Slide (" + tileIndex + ", " + iteratorIndex + ") should receive histogram check: " + slideEntry);
+            StartCoroutine(GetHistogram(ans, zId, tileIndex));
             return true;            
         }
         return false;
