@@ -55,7 +55,6 @@ public class RunTimeProfiler : MonoBehaviour {
 	/// </summary>
 	public string Quality(){
 		int graphicsMemory = SystemInfo.graphicsMemorySize;
-		int systemMemory = SystemInfo.systemMemorySize;
 		if(graphicsMemory<=200) return ("Low");
 		if(graphicsMemory<=256) return ("Medium");
 		if(graphicsMemory<=512) return ("High");
