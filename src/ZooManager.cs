@@ -276,20 +276,20 @@ public class ZooManager : MonoBehaviour
 
         // Populate buffer - status of slides
         arrayOfIDs = statusString.Split (',');
-        string buff = "0";
+        string buff = SLIDE_BUFFER_ITEM_STATE_EMPTY;
         for (i = 0; i < SLIDE_BUFFER_SIZE; i++)
         {
             if (arrayOfIDs.Length > i)
             {
                 buff = arrayOfIDs [i];
                 if (buff.Length < 1) {
-                    buff = "0";
+                    buff = SLIDE_BUFFER_ITEM_STATE_EMPTY;
                 }
                 slideStatus [i] = buff;
             }
             else
             {
-                slideStatus [i] = "0";
+                slideStatus [i] = SLIDE_BUFFER_ITEM_STATE_EMPTY;
             }
         }
 
@@ -365,7 +365,6 @@ public class ZooManager : MonoBehaviour
 	{
 		SimpleJSON.JSONNode node = SimpleJSON.JSON.Parse (text);
         projectCompleted = node["projectCompleted"].AsBool;
-        string forceShowAnalysisPanel = node["analysisForceShowPanel"].Value;
 
         int firstAdCacheTimeSeconds = node["firstAdCacheTimeSeconds"].AsInt;
         int firstAdDisplayTimeSeconds = node["firstAdDisplayTimeSeconds"].AsInt;
@@ -760,7 +759,7 @@ public class ZooManager : MonoBehaviour
 
         for (int s = 0; s < SLIDE_BUFFER_SIZE; s++)
         {
-            slideStatus[s] = "0";
+            slideStatus[s] = SLIDE_BUFFER_ITEM_STATE_EMPTY;
         }
 
         for (int iter = 0; iter < 25; iter++)
@@ -1200,7 +1199,7 @@ public class ZooManager : MonoBehaviour
             slideID [bufferIndex] = id;
             slideWorkflowID [bufferIndex] = workflowID;
             slideZooniverseID [bufferIndex] = zooniverseID;
-            slideStatus [bufferIndex] = "1";
+            slideStatus [bufferIndex] = SLIDE_BUFFER_ITEM_STATE_READY;
 
             SaveBufferState ();
 
@@ -1495,7 +1494,7 @@ public class ZooManager : MonoBehaviour
         string[] arrayOfSlides = new string[MAX_RECENT_SLIDES_TO_REMEMBER];
         int tryCountDown = 25;
         bool foundOneWorthChecking = false;
-        string j;
+        string slideEntry;
         
         int tPoint = 0;
 
@@ -1525,13 +1524,13 @@ public class ZooManager : MonoBehaviour
 
                 for (int iteratorIndex = 0, length = arrayOfSlides.Length; iteratorIndex < length;  iteratorIndex++)
                 {
-                    j = arrayOfSlides[iteratorIndex];
-                    if (String.IsNullOrEmpty(j))
+                    slideEntry = arrayOfSlides[iteratorIndex];
+                    if (String.IsNullOrEmpty(slideEntry))
                     {
                         break; // No more slides available in this slot.
                     }
 
-                    bool shouldRetryReward = CheckRecentsSlotForRewardRequirement(iteratorIndex, tPoint, j);
+                    bool shouldRetryReward = CheckRecentsSlotForRewardRequirement(iteratorIndex, tPoint, slideEntry);
                     if (shouldRetryReward)
                     {
                         foundOneWorthChecking = true;
@@ -1554,15 +1553,15 @@ public class ZooManager : MonoBehaviour
         }
     }
 
-    private bool CheckRecentsSlotForRewardRequirement(int iteratorIndex, int bufferIndex, string slideId)
+    private bool CheckRecentsSlotForRewardRequirement(int iteratorIndex, int tileIndex, string slideEntry)
     {        
-        string zId = slideId.Substring(8);
-        string ans = slideId.Substring(2, 5);
+        string zId = slideEntry.Substring(8);
+        string ans = slideEntry.Substring(2, 5);
 
-        if (ShouldRecentSlideEntryReceiveHistogramCheck(slideId))
+        if (ShouldRecentSlideEntryReceiveHistogramCheck(slideEntry))
         {
-            UnityEngine.Debug.Log("[Rewards][RunRewardChecks] Slide (" + bufferIndex + ", " + iteratorIndex + ") should receive histogram check: " + slideId);
-            StartCoroutine(GetHistogram(ans, zId, bufferIndex));
+            UnityEngine.Debug.Log("[Rewards][RunRewardChecks] Slide (" + tileIndex + ", " + iteratorIndex + ") should receive histogram check: " + slideEntry);
+            StartCoroutine(GetHistogram(ans, zId, tileIndex));
             return true;            
         }
         return false;
@@ -1673,8 +1672,7 @@ public class ZooManager : MonoBehaviour
         
     public string GetControlSlideAnswersPrefsString()
     {
-        string result = string.Join(",", controlSlideAnswers);
-        return result;
+        return string.Join(",", controlSlideAnswers);
     }
 
     public bool DoControlSlideAnswersExist()
