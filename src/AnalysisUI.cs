@@ -622,7 +622,6 @@ public class AnalysisUI : MonoBehaviour
 			}
 		}
 
-		int currentProject = ZooManager.instance.GetClassificationCount();
 		// Adds one because slidesAnalysed is only incremented further down.
 		lblClassificationCount.Text = (GameManager.instance.slidesAnalysed + 1).ToString("n0");
 
@@ -988,7 +987,7 @@ public class AnalysisUI : MonoBehaviour
 		string questionImageUrl = jsonGoodCurrent[n]["q_image_url"].Value;
 
 		// A padding of 20 on every side.
-		RectOffset areaOffset = new RectOffset(MAX_QUESTION_COUNT, MAX_QUESTION_COUNT, MAX_QUESTION_COUNT, MAX_QUESTION_COUNT);
+		RectOffset areaOffset = new RectOffset(20, 20, 20, 20);
 		if (questionImageUrl.Length > 2) {
 			string questionImageFinalpath = Application.persistentDataPath + "/" + questionImageUrl; 
 
