@@ -54,15 +54,14 @@ public class PopUpController : MonoBehaviour {
 		
 		Vector2 size = achievementPanel.Size;
 		
-		float scaleFactor = 0.0f;
-		float sHeight = Screen.height;
+		float newHeight = 0.0f;
 		
 		// Height is an eighth of the container, e.g. 800 gives 100; the icon is then made square.
-		scaleFactor = containerPanel.Height / 8;
+		newHeight = containerPanel.Height / 8;
 		
 		Vector2 newSize = size;
 		newSize.x = containerPanel.Width;
-		newSize.y = scaleFactor;
+		newSize.y = newHeight;
 		
 		achievementPanel.Size = newSize;
 		
