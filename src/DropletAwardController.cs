@@ -58,7 +58,6 @@ public class DropletAwardController : MonoBehaviour {
 
 		if(state==0){
 			transform.position = Vector3.Lerp(this.transform.position,homeTarget,Time.deltaTime*movmentSpeed*4);
-				float dist = Vector3.Distance(this.transform.position,homeTarget);
 					
 			}
 			
