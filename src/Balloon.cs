@@ -8,7 +8,7 @@ public class Balloon : MonoBehaviour {
 
 	public void killWithDelayAndAnimation (float delay, string anim) {
 		Animator animator = GetComponentInChildren<Animator>();
-		if (!!animator) animator.Play(anim, -1, 0f);
+		if (animator) animator.Play(anim, -1, 0f);
 		Destroy(gameObject, delay);
 	}
 }
