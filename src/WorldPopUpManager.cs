@@ -254,11 +254,6 @@ public class WorldPopUpManager : PopUpManager {
 		AwardPopUp = (GameObject)Instantiate(AwardPopupPrefab);
 		AwardPopUp.name = name;
 		
-		GameObject TextBalloongo =  GameObject.Find(AwardPopUp.name+"/TextBalloon");
-		GameObject TextGift = GameObject.Find(AwardPopUp.name+"/TextGift");
-		GameObject oddsBalloons = GameObject.Find(AwardPopUp.name+"/oddsBalloons");
-		GameObject oddsGift = GameObject.Find(AwardPopUp.name+"/oddsGift");
-		
 		if(type=="balloon"){
 			}
 		
