@@ -33,8 +33,6 @@ public class ReversiGem : MonoBehaviour
 	{
 		yield return new WaitForSeconds(1.0f);
 		
-		bool reachedMiddle = false;
-		
 		float increment = 0.0f;
 		
 		// Each step adds 0.03, so about 34 steps reach the middle; the frame rate limits how fast
@@ -46,8 +44,6 @@ public class ReversiGem : MonoBehaviour
 			transform.position = Vector3.Lerp(v_startPosition, targetMiddle.position, increment);
 			yield return new WaitForSeconds(0.01f);
 		}
-		
-		reachedMiddle = true;
 		
 		float startTime = Time.timeSinceLevelLoad;
 		float currentTime = Time.timeSinceLevelLoad;
