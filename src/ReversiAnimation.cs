@@ -166,8 +166,7 @@ public class ReversiAnimation : MonoBehaviour {
 			// Tiles are dimmed only when the human player moves with a potion (any value above 0).
 			if(rg_gameplayController.GetLastUsedPotion() > 0) {
 				foreach (ReversiBoard.FlippedTile tile in l_tilesToAnimate) {		
-					GameObject temp = rg_gameplayController.GetTileObject(tile.index);
-					ReversiTile2D tile2D = temp.GetComponent<ReversiTile2D>();
+					ReversiTile2D tile2D = rg_gameplayController.GetTileObject(tile.index).GetComponent<ReversiTile2D>();
 					tile2D.SpriteFade(1.0f,true);
 			   }
 			}
@@ -379,8 +378,7 @@ public class ReversiAnimation : MonoBehaviour {
 			// On cancel, the remaining tiles are set straight to the new colour so the board
 			// matches the game state.
 			foreach(ReversiBoard.FlippedTile tile in l_tilesToAnimate) {
-				GameObject temp = rg_gameplayController.GetTileObject(tile.index);
-				ReversiTile2D tile2D = temp.GetComponent<ReversiTile2D>();
+				ReversiTile2D tile2D = rg_gameplayController.GetTileObject(tile.index).GetComponent<ReversiTile2D>();
 				tile2D.UpdateSpriteColour(i_newColour);
 			}
 			l_tilesToAnimate.Clear();
@@ -404,8 +402,7 @@ public class ReversiAnimation : MonoBehaviour {
 			
 			//change colour of flipped tiles to gold
 			foreach(ReversiBoard.FlippedTile tile in flippedTiles) {
-				GameObject temp = rg_gameplayController.GetTileObject(tile.index);
-				ReversiTile2D tile2D = temp.GetComponent<ReversiTile2D>();
+				ReversiTile2D tile2D = rg_gameplayController.GetTileObject(tile.index).GetComponent<ReversiTile2D>();
 				tile2D.MakeColourGold();
 			}
 		}//end if
@@ -656,8 +653,7 @@ public class ReversiAnimation : MonoBehaviour {
 		//tiles that still need to be animated
 		while(l_tilesToAnimate.Count > 0 && !b_animationCancelled) {
 			// One tile changes each frame, in list order.
-			GameObject temp = rg_gameplayController.GetTileObject(l_tilesToAnimate[0].index);
-			ReversiTile2D tile2D = temp.GetComponent<ReversiTile2D>();
+			ReversiTile2D tile2D = rg_gameplayController.GetTileObject(l_tilesToAnimate[0].index).GetComponent<ReversiTile2D>();
 			
 			//update tile colour
 			tile2D.UpdateSpriteColour(i_newColour);
@@ -672,8 +668,7 @@ public class ReversiAnimation : MonoBehaviour {
 		//force all tiles to be correct colour if paused early
 		if(l_tilesToAnimate.Count > 0 && b_animationCancelled) {
 			foreach(ReversiBoard.FlippedTile tile in l_tilesToAnimate) {
-				GameObject temp = rg_gameplayController.GetTileObject(tile.index);
-				ReversiTile2D tile2D = temp.GetComponent<ReversiTile2D>();
+				ReversiTile2D tile2D = rg_gameplayController.GetTileObject(tile.index).GetComponent<ReversiTile2D>();
 				tile2D.UpdateSpriteColour(i_newColour);
 			}
 			l_tilesToAnimate.Clear();
