@@ -248,8 +248,8 @@ public class ReversiAnimation : MonoBehaviour {
 				// the placed tile.
 				if(tile.depth == currentDepth) {
 					//get a reference to the found tile
-					GameObject temp = rg_gameplayController.GetTileObject(tile.index);
-					ReversiTile2D tile2D = temp.GetComponent<ReversiTile2D>();
+					GameObject tileObject = rg_gameplayController.GetTileObject(tile.index);
+					ReversiTile2D tile2D = tileObject.GetComponent<ReversiTile2D>();
 				
 					//store tile information before updating
 					int oldColour = tile2D.GetCurrentColour();		
@@ -272,7 +272,7 @@ public class ReversiAnimation : MonoBehaviour {
 							}
 						} if(rg_gameplayController.GetObjectiveMode() == '4') {
 							//animate the gem being destroyed and incrememt/decrement score
-							Vector3 pos = temp.transform.position;
+							Vector3 pos = tileObject.transform.position;
 							b_gemAnimationInProgress = true;
 							if(rg_gameplayController.GetCurrentPlayerTurn() == 1) {
 								StartCoroutine(WinGemAnimation(pos, i_gemsActive));
