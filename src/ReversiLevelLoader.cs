@@ -128,10 +128,10 @@ public class ReversiLevelLoader : MonoBehaviour
 				}
 
 				// AI Parameters
-				int levelDepth = 1, difficulty = 1;
+				int forfeitWeight = 1, frontierWeight = 1;
 				// These defaults apply when the AI block is absent.
-				int terminalDifficulty = 1, force = 1;
-				int sizingTargetOne = 2, sizingTargetTwo = 50;
+				int mobilityWeight = 1, stabilityWeight = 1;
+				int lookAheadDepth = 2, bestMoveChance = 50;
 
 				levelString = levelFile.ReadLine();
 
@@ -139,36 +139,36 @@ public class ReversiLevelLoader : MonoBehaviour
 				// throws.
 				if (!string.IsNullOrEmpty(levelString))
 				{
-					// Level Depth
-					levelDepth = System.Int32.Parse(levelString);
+					// Forfeit Weight
+					forfeitWeight = System.Int32.Parse(levelString);
 					
 					levelString = levelFile.ReadLine();
 					
-					// Difficulty
-					difficulty = System.Int32.Parse(levelString);
+					// Frontier Weight
+					frontierWeight = System.Int32.Parse(levelString);
 					
 					levelString = levelFile.ReadLine();
 					
-					// Terminal Difficulty
-					terminalDifficulty = System.Int32.Parse(levelString);
+					// Mobility Weight
+					mobilityWeight = System.Int32.Parse(levelString);
 					
 					levelString = levelFile.ReadLine();
 					
-					// Force
-					force = System.Int32.Parse(levelString);
+					// Stability Weight
+					stabilityWeight = System.Int32.Parse(levelString);
 					
 					levelString = levelFile.ReadLine();
 					
-					// Sizing Target One
-					sizingTargetOne = System.Int32.Parse(levelString);
+					// Look Ahead Depth
+					lookAheadDepth = System.Int32.Parse(levelString);
 					
 					levelString = levelFile.ReadLine();
 					
-					// Sizing Target Two
-					sizingTargetTwo = System.Int32.Parse(levelString);
+					// Best Move Chance
+					bestMoveChance = System.Int32.Parse(levelString);
 				}
 
-                rai_AIController.SetAIParameters(levelDepth, difficulty, terminalDifficulty, force, sizingTargetOne, sizingTargetTwo);
+                rai_AIController.SetAIParameters(forfeitWeight, frontierWeight, mobilityWeight, stabilityWeight, lookAheadDepth, bestMoveChance);
 			}
 
             // File reading  sucessful, levels loaded and parsed; return true.
