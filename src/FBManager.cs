@@ -591,7 +591,6 @@ public class FBManager : MonoBehaviour
 	IEnumerator GetfacebookName()
 	{
 		yield return new WaitForEndOfFrame();
-		WWWForm wwwForm = new WWWForm(); 
 		// The first name is logged before the reply arrives, so it shows whatever fbname held
 		// before.
 		FB.API("/me?fields=id,first_name", Facebook.HttpMethod.GET, UserCallBack);
