@@ -37,7 +37,7 @@ namespace UnityEngine
 			}
 		}
 
-		public WWW(string url) : this(url, (WWWForm)null) { }
+		public WWW(string url) : this(url, null) { }
 		public WWW(string url, WWWForm form)
 		{
 			responseHeaders = new Dictionary<string, string>();
@@ -50,8 +50,7 @@ namespace UnityEngine
 		static string Route(string url)
 		{
 			if (string.IsNullOrEmpty(Engine.BaseUrl)) return url;
-			Uri u = new Uri(url);
-			return Engine.BaseUrl.TrimEnd('/') + u.PathAndQuery;
+			return Engine.BaseUrl.TrimEnd('/') + new Uri(url).PathAndQuery;
 		}
 
 		async System.Threading.Tasks.Task Send(HttpRequestMessage request)
