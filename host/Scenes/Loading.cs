@@ -5,8 +5,7 @@ public static partial class Scenes
 	/// <summary>The loading scene: GlobalLoad spinning its quad, then loading GameManager.nextLevelToLoad.</summary>
 	static void BuildLoading()
 	{
-		GlobalLoad load = Add<GlobalLoad>("GlobalLoad");
-		load.go_loadingQuad = Obj("LoadingQuad");
+		Add<GlobalLoad>("GlobalLoad").go_loadingQuad = Obj("LoadingQuad");
 	}
 
 	/// <summary>

@@ -91,8 +91,7 @@ public static partial class Scenes
 		resources.mA_dormantMaterials = new[] { Mat("Dormant") };
 		resources.mA_upgradeIntermediateMaterials = new[] { Mat("Upgrade1"), Mat("Upgrade2"), Mat("Upgrade3") };
 
-		ReversiAI ai = Add<ReversiAI>("AIController");
-		ai.SetAIParameters(10, 5, 5, 20, 2, 80);
+		Add<ReversiAI>("AIController").SetAIParameters(10, 5, 5, 20, 2, 80);
 
 		GameObject gameplay = Obj("GameplayController");
 		gameplay.AddComponent<ReversiLevelLoader>();
@@ -161,8 +160,7 @@ public class BoardView : MonoBehaviour
 	{
 		if (tiles == null)
 		{
-			GameObject last = GameObject.Find("Tile77");
-			if (last == null) return;
+			if (GameObject.Find("Tile77") == null) return;
 			tiles = new ReversiTile2D[64];
 			for (int i = 0; i < 64; i++) tiles[i] = GameObject.Find("Tile" + i / 8 + i % 8).GetComponent<ReversiTile2D>();
 		}

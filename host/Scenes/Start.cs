@@ -53,8 +53,7 @@ public static partial class Scenes
 		reskin.focusSprite = reskin.hoverSprite = reskin.pressedSprite = reskin.disabledSprite = "";
 		reskin.x = 40;
 		reskin.y = -300;
-		GameObject holder = Obj("Start_FaceBookButtonHolder", start);
-		FaceBookConnect(holder);
+		FaceBookConnect(Obj("Start_FaceBookButtonHolder", start));
 		sm.StartPrefab = start;
 
 		GameObject options = MenuPanel("Options Panel", "Accessibility", "Credits", "Privacy", "Terms and Conditions", "FAQ", "Back");
