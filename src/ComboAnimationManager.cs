@@ -78,7 +78,7 @@ public class ComboAnimationManager : MonoBehaviour {
 			if (!go) continue;
 			Tile tile = (Tile)go.GetComponent("Tile");
 			int distance = Mathf.Abs(i / 5 - row0) + Mathf.Abs(i % 5 - col0);
-			if (!!tile) tile.setPower(1f - distance * 0.1f);
+			if (tile) tile.setPower(1f - distance * 0.1f);
 		}
 	}
 

@@ -24,7 +24,7 @@ public class PotionAnimator : MonoBehaviour {
 		shakeTimers = new float[buttons.Length];
 		jumpLooping = new bool[buttons.Length];
 		for (int i = 0; i < buttons.Length; i++) {
-			if (!!buttons[i]) restPositions[i] = buttons[i].Position;
+			if (buttons[i]) restPositions[i] = buttons[i].Position;
 		}
 	}
 

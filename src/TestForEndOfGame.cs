@@ -15,7 +15,7 @@ public class TestForEndOfGame : MonoBehaviour {
 	void Update () {
 		if (worldManager.ShouldWeTriggerEndAnimation()) {
 			worldManager.testForendOfgame();
-			if (!!GameObject.Find("endUI")) Destroy(this);
+			if (GameObject.Find("endUI")) Destroy(this);
 		}
 	}
 }

@@ -184,7 +184,7 @@ public class WorldManager : MonoBehaviour {
         DEBUG_SKIP_GAME = gameManager.getDEBUG_SKIP_GAME();
 
         AchievementsGO = GameObject.Find("AchievementsManager");
-        if (!!AchievementsGO) am = (AchievementsManager)AchievementsGO.GetComponent("AchievementsManager");
+        if (AchievementsGO) am = (AchievementsManager)AchievementsGO.GetComponent("AchievementsManager");
 
         // Coming back from a level: activeTile still holds the tile that was played, and
         // ReversiReturnSuccessfully is -1 when no level result is pending.
@@ -210,7 +210,7 @@ public class WorldManager : MonoBehaviour {
                 gameManager.TutorialactiveTileStage++;
 
                 KISSmetricsClient kc = (KISSmetricsClient)gameManager.GetComponent("KISSmetricsClient");
-                if (!!kc)
+                if (kc)
                     kc.sendReversiLevel();
             }
             if (gameManager.ReversiReturnSuccessfully == 0) {
@@ -434,10 +434,10 @@ public class WorldManager : MonoBehaviour {
         string dressing = tileName + "/Tile" + zeroStuff + tileShape + "_Dressing";
 
         var dressGO = GameObject.Find(dressing);
-        if (!!dressGO) {
+        if (dressGO) {
             var anims = dressGO.GetComponentsInChildren<Animator>();
             foreach (Animator anim in anims) {
-                if (!!anim) {
+                if (anim) {
 					if (isNew) {
 						anim.Play("Hidden", -1, 0f);
 						anim.SetTrigger("Appear");
@@ -455,7 +455,7 @@ public class WorldManager : MonoBehaviour {
             foreach (Transform child in tileObject.transform) {
                 var ob = child.gameObject;
                 FadeInController fade = (FadeInController)ob.GetComponent("FadeInController");
-                if (!!fade) {
+                if (fade) {
                     fade.MaxAlhpa();
                 }
             }
@@ -907,7 +907,7 @@ public class WorldManager : MonoBehaviour {
 		p2 *= 0.9f;
 		if (p2 > 0.2) {
 			int tileShape = row * 5 + col;
-			if (!!TileCS[tileShape]) TileCS[tileShape].setPower(p2);
+			if (TileCS[tileShape]) TileCS[tileShape].setPower(p2);
 
 			if (row > 0 && idc == 0) ShockWave(col, row - 1, p2, 1);
 			if (row < 4 && idc == 0) ShockWave(col, row + 1, p2, 2);
@@ -923,7 +923,7 @@ public class WorldManager : MonoBehaviour {
     /// </summary>
     public void requestTileUpgradeOrPlayReversi(GameObject go) {
         Tile tile = (Tile)go.GetComponent("Tile");
-        if (!!tile) {
+        if (tile) {
             int countint = 0;
             if (tiletappedCount[tile.col, tile.row] == 1)
                 countint = 2;
@@ -988,7 +988,7 @@ public class WorldManager : MonoBehaviour {
 
 	void closeTileFloatingPanel(GameObject go) {
 
-		if (!!FloatingLevelTilePopup) {
+		if (FloatingLevelTilePopup) {
 			TilePanelDFforge tpdfg = (TilePanelDFforge)FloatingLevelTilePopup.GetComponent("TilePanelDFforge");
 			tpdfg.close();
 		}	
@@ -999,7 +999,7 @@ public class WorldManager : MonoBehaviour {
 	/// screen size, or zero when go is null.
 	/// </summary>
 	Vector2 setRoot(GameObject go) {
-		if (!!go) {
+		if (go) {
 			GameObject guiBase = GameObject.Find("UI Root");
 			dfGUIManager gui = (dfGUIManager)guiBase.GetComponent("dfGUIManager");
 			go.transform.parent = guiBase.transform;
@@ -1027,7 +1027,7 @@ public class WorldManager : MonoBehaviour {
 
 
 
-        if (!!go) {
+        if (go) {
             Tile tile = (Tile)go.GetComponent("Tile");
 
             bool triggerTile = true;
@@ -1333,7 +1333,7 @@ public class WorldManager : MonoBehaviour {
 
                         float ballScale = 2f;
 
-                        if (!!tileToAttach) {
+                        if (tileToAttach) {
                             BoxCollider realcoll = tileToAttach.collider as BoxCollider;
                             GameObject tempBalloon = GameObject.Find("good_balloon_" + (j * 5 + i) + "_number");
                             GameObject tempBalloonBad = GameObject.Find("bad_balloon_" + (j * 5 + i) + "_number");
@@ -1385,12 +1385,12 @@ public class WorldManager : MonoBehaviour {
         if (gameManager.balloons[col, row] > 0 || gameManager.balloonsBad[col, row] > 0) {
             bool match3balloon = false;
             GameObject tileToAttach = GameObject.Find("pfbTile" + (row * 5 + col));
-            if (!!tileToAttach) {
+            if (tileToAttach) {
 
                 GameObject tempBalloon = GameObject.Find("good_balloon_" + (row * 5 + col) + "_number");
                 GameObject tempBalloonBad = GameObject.Find("bad_balloon_" + (row * 5 + col) + "_number");
 
-                if (!!tempBalloon) {
+                if (tempBalloon) {
 
                     BoxCollider bc = (BoxCollider)tempBalloon.GetComponent("BoxCollider");
                     // The collider is removed first so the balloon cannot be tapped again while it
@@ -1420,7 +1420,7 @@ public class WorldManager : MonoBehaviour {
                     return false;
                 }
 
-                if (!!tempBalloonBad) {
+                if (tempBalloonBad) {
 
                     BoxCollider bc = (BoxCollider)tempBalloonBad.GetComponent("BoxCollider");
                     GameObject.Destroy(bc);
@@ -1555,7 +1555,7 @@ public class WorldManager : MonoBehaviour {
     public void TapDroplets() {
         Debug.Log("TapDroplets");
         GameObject tempReward = GameObject.Find("DropletReward");
-        if (!!tempReward) {
+        if (tempReward) {
 
             DropletAwardController DAC = (DropletAwardController)tempReward.GetComponent("DropletAwardController");
             DAC.gotoPotion();
@@ -1570,7 +1570,7 @@ public class WorldManager : MonoBehaviour {
                 int specialRewardsCollected = 0;
                 bool recentColected = false;
                 GameObject tempReward_isAnimating = GameObject.Find("is_Animating");
-                if (!!tempReward_isAnimating) {
+                if (tempReward_isAnimating) {
                     GameObject[] objectlist = GameObject.FindGameObjectsWithTag("DropletReward");
 
                     foreach (GameObject ob in objectlist) {
@@ -2134,10 +2134,10 @@ public class WorldManager : MonoBehaviour {
         string dressing = tileName + "/Tile" + row + col + "_Dressing";
 
         var dressGO = GameObject.Find(dressing);
-        if (!!dressGO) {
+        if (dressGO) {
             var anims = dressGO.GetComponentsInChildren<Animator>();
             foreach (Animator anim in anims) {
-                if (!!anim) {
+                if (anim) {
                     anim.Play("Static", -1, 0f);
                 }
             }
@@ -2385,7 +2385,7 @@ public class WorldManager : MonoBehaviour {
 
     public void TriggerEndofWorldAchievement() {
 
-        if (!!AchievementsGO) {
+        if (AchievementsGO) {
             if (gameManager.CompleteWorldCount == 0) am.ActivateAchievement("Champion Of The Odds");
             if (gameManager.CompleteWorldCount == 1) am.ActivateAchievement("Extraoddinary");
             gameManager.CompleteWorldCount++;
