@@ -220,9 +220,9 @@ public class ReversiTile2D : MonoBehaviour
 									// 3.
 									rg_gameplayController.MakeNormalMove(1, (int)-transform.position.z, (int)transform.position.x);
 								}
-								else if((int)(-transform.transform.position.z) == rg_gameplayController.i_forcedMoveRow)
+								else if((int)(-transform.position.z) == rg_gameplayController.i_forcedMoveRow)
 								{
-									if((int)(transform.transform.position.x) == rg_gameplayController.i_forcedMoveColumn)
+									if((int)(transform.position.x) == rg_gameplayController.i_forcedMoveColumn)
 									{
 										rg_gameplayController.SetLastUsedPotion(0);
 										rg_gameplayController.MakeNormalMove(1, (int)-transform.position.z, (int)transform.position.x);
