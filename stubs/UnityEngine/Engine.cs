@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's player loop. Not Unity: it keeps the scene's objects, runs the
 // MonoBehaviour life cycle (Awake, OnEnable, Start, Update, LateUpdate, coroutines, Invoke,
 // Destroy at frame end), loads the scenes that the host registers, and holds the settings the
-// other engine stand-ins read. The host (host/) calls AddScene, LoadLevel and Step.
+// other engine stand-ins read. The host (host/) calls AddScene, LoadNow and Step.
 using System;
 using System.Collections;
 using System.Collections.Generic;
